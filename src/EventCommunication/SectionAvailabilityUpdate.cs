@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight.Messaging;
-using Components.Sections;
 using System;
 
 namespace Common.EventCommunication

@@ -1,4 +1,3 @@
-using Components.Sections;
 using System;
 
 namespace Common.Model

@@ -1,4 +1,3 @@
-using Common.Services.Navigation;
 using Common.Utilities.Logging;
 using System;
 using Windows.UI.Xaml;

@@ -20,6 +20,7 @@ using Common.Utilities.Converters;
 
 namespace Common.View
 {
+    [Windows.UI.Xaml.Markup.ContentProperty(Name = "PageContent")]
     public class CommonPageBase : Utilities.LayoutAwarePage 
     {
         private static DependencyProperty PageContentProperty =

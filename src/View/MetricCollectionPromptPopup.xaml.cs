@@ -55,7 +55,7 @@ namespace Common.View
             PopupGrid.Visibility = Visibility.Visible;
 
             // Pause execution on this thread, as we need a popup here that is blocking.
-            await ThreadPool.RunAsync(WaitForUserInput);
+            await Windows.System.Threading.ThreadPool.RunAsync(WaitForUserInput);
             PopupGrid.Visibility = Visibility.Collapsed;
         }
 

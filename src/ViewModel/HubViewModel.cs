@@ -12,6 +12,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using MetricEvent = BackgroundTasks_MetricCollection.MetricEvent;
+using ServiceLocator = Common.Services.ServiceLocator;
 
 namespace Common.ViewModel
 {

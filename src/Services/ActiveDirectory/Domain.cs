@@ -1,4 +1,3 @@
-using Common.Models;
 using Common.Services.Settings;
 using System;
 using System.Runtime.Serialization;

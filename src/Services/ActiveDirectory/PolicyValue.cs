@@ -1,10 +1,11 @@
 using System;
+using Common.Services.Settings;
 
 namespace Common.Services.ActiveDirectory
 {
     public class PolicyValue
     {
-        public PolicyLocation Location { get; set; }
+        public SettingLocation Location { get; set; }
 
         public Object Value { get; set; }
 
@@ -27,7 +28,7 @@ namespace Common.Services.ActiveDirectory
         /// <summary>
         /// Value is stored as given, with no type check.
         /// </summary>
-        public PolicyValue( PolicyLocation location, Object value )
+        public PolicyValue( SettingLocation location, Object value )
         {
             Location = location;
             Value = value;

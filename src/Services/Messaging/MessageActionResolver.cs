@@ -1,3 +1,4 @@
+using Common.Model;
 using Common.Model.Messaging;
 using Common.Services.ServiceLocator;
 using Common.Utilities.Logging;

@@ -11,7 +11,6 @@ using Common.Utilities.Wrappers.Network;
 using Common.Utilities.Wrappers.Storage;
 using Windows.Storage;
 using Windows.ApplicationModel;
-using Common.Resources;
 
 namespace Common.Services.Messaging
 {

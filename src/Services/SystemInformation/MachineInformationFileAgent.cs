@@ -5,13 +5,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using Common.Model;
 using Common.Utilities;
-using Common.Utilities.CommandLine;
 using Common.Utilities.Logging;
 using Common.Utilities.Wrappers.Storage;
 using Windows.ApplicationModel;
-using Windows.ApplicationModel.Resources.Core;
 using Windows.Storage;
-using Windows.Storage.Pickers.Provider;
 
 namespace Common.Services.SystemInformation
 {

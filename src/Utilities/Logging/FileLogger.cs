@@ -84,7 +84,7 @@ namespace Common.Utilities.Logging
             _LogFileName = string.Format("Log_{0}.txt",DateTime.Now.ToString("yy_MM_dd"));
             // Starts the single writer loop. Each logger instance gets its own loop, and the
             // singleton keeps this to one.
-            ThreadPool.RunAsync(this.WriteFileAsync);
+            Windows.System.Threading.ThreadPool.RunAsync(this.WriteFileAsync);
         }
 
         #region Interface ILogger implement

@@ -2,6 +2,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Common.Model;
 using Common.Services;
+using Common.Services.ServiceLocator;
 using Common.Services.Settings;
 using Common.Utilities.Logging;
 using Windows.ApplicationModel.Resources;
@@ -24,6 +25,29 @@ namespace Common.View.SettingsCharmViews
 
         private ISettingsAgent m_settingsManager;
         private ResourceLoader m_resLoader;
+
+        /// <summary>
+        /// Builds the About and Settings pages over one view model and adds both to the settings
+        /// charm.
+        /// </summary>
+        public CommonSettingsContent()
+        {
+            m_settingsManager = ServiceManager.GetInstance().Resolve<ISettingsAgent>();
+            m_resLoader = new ResourceLoader("Common/Resources");
+            m_viewModel = new CommonSettingsContentViewModel(m_settingsManager, ServiceManager.GetInstance().Resolve<IApplicationInformation>());
+            m_popup = new ApplicationSettingsPopup();
+            m_termsPopup = new TermsAndConditionsSettingsContent();
+            m_aboutContent = new AboutSettingsContent();
+            m_settingsContent = new MainSettingsContent();
+
+            m_aboutContent.DataContext = m_viewModel;
+            m_settingsContent.DataContext = m_viewModel;
+            m_aboutContent.PrivacyClick += HandlePrivacy;
+            m_aboutContent.TermsClick += HandleTermsAndConditions;
+
+            m_popup.AddSetting("About", m_resLoader.GetString("Common_About"), ShowAbout);
+            m_popup.AddSetting("Settings", m_resLoader.GetString("Common_Settings"), ShowSettings);
+        }
 
         /// <summary>
         /// Content is appended to the settings page; the data context is set only when one is

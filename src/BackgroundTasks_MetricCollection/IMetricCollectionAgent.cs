@@ -1,0 +1,10 @@
+namespace BackgroundTasks_MetricCollection
+{
+    /// <summary>
+    /// Collects usage events.
+    /// </summary>
+    public interface IMetricCollectionAgent
+    {
+        void AddEvent(MetricEvent metricEvent);
+    }
+}

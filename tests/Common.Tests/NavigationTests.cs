@@ -1,0 +1,59 @@
+using System;
+using Common.Services;
+using Common.View;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
+using Xunit;
+
+namespace Common.Tests
+{
+    public class NavigationTests
+    {
+        private sealed class PageA : Page
+        {
+        }
+
+        private sealed class PageB : Page
+        {
+        }
+
+        [Fact]
+        public void NavigatesForwardBackAndHomeOnTheWindowsFrame()
+        {
+            TestHost.Start();
+            // Without a frame handed in, the manager finds the frame in the window's content.
+            NavigationManager navigation = new NavigationManager { HomePage = typeof(PageA) };
+            Frame frame = (Frame)Window.Current.Content;
+
+            navigation.NavigateHome();
+            navigation.Navigate(typeof(PageB), "parameter");
+            Assert.IsType<PageB>(frame.Content);
+            Assert.True(navigation.CanGoBack);
+
+            navigation.GoBack();
+            Assert.IsType<PageA>(frame.Content);
+            Assert.True(navigation.CanGoForward);
+
+            navigation.GoForward();
+            Assert.IsType<PageB>(frame.Content);
+        }
+
+        [Fact]
+        public void PopupAndCloseEventsReachTheirHandlers()
+        {
+            TestHost.Start();
+            NavigationManager navigation = new NavigationManager();
+            string raised = string.Empty;
+            navigation.PopUpOpenedEvent += (s, e) => raised += "opened ";
+            navigation.PopUpClosedEvent += (s, e) => raised += "closed ";
+            navigation.AppClosing += (s, e) => raised += Window.Current.IsClosed ? "after-close" : "before-close";
+
+            navigation.PopupOpened();
+            navigation.PopupClosed();
+            navigation.CloseApplication();
+
+            Assert.Equal("opened closed before-close", raised);
+            Assert.True(Window.Current.IsClosed);
+        }
+    }
+}
