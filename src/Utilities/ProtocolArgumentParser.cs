@@ -50,7 +50,7 @@ namespace Common.Utilities
                     // A pair without '=' or a repeated key throws here. The catch then returns the
                     // empty dictionary, so one bad pair discards all the arguments. Only the text
                     // after the first '?' is parsed, and values are not URL-decoded.
-                    result = parameters.Select(x => x.Split('=')).ToDictionary(y => y[0], y => y[1]);
+                    result = parameters.Select(x => x.Split('=')).ToDictionary(y => y[0], y => y[1], StringComparer.OrdinalIgnoreCase);
 
                 }
             }
