@@ -26,6 +26,7 @@ namespace Common.Services
 
         public void UpdateBadge(int badgeCount)
         {
+            this._templateWrapper.UpdateBadgeCount(badgeCount);
         }
 
         public void ClearBadge()

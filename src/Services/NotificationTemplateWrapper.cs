@@ -138,10 +138,10 @@ namespace Common.Services
                     tileContent = TileContentFactory.CreateTileWidePeekImageCollection02();
                     break;
                 case TileTemplateType.TileWidePeekImageCollection03:
-                    tileContent = TileContentFactory.CreateTileWidePeekImageCollection04();
+                    tileContent = TileContentFactory.CreateTileWidePeekImageCollection03();
                     break;
                 case TileTemplateType.TileWidePeekImageCollection04:
-                    tileContent = TileContentFactory.CreateTileSquareBlock();
+                    tileContent = TileContentFactory.CreateTileWidePeekImageCollection04();
                     break;
                 case TileTemplateType.TileWidePeekImageCollection05:
                     tileContent = TileContentFactory.CreateTileWidePeekImageCollection05();
@@ -156,10 +156,10 @@ namespace Common.Services
                     tileContent = TileContentFactory.CreateTileWideSmallImageAndText02();
                     break;
                 case TileTemplateType.TileWideSmallImageAndText03:
-                    tileContent = TileContentFactory.CreateTileWideSmallImageAndText04();
+                    tileContent = TileContentFactory.CreateTileWideSmallImageAndText03();
                     break;
                 case TileTemplateType.TileWideSmallImageAndText04:
-                    tileContent = TileContentFactory.CreateTileSquareBlock();
+                    tileContent = TileContentFactory.CreateTileWideSmallImageAndText04();
                     break;
                 case TileTemplateType.TileWideText01:
                     tileContent = TileContentFactory.CreateTileWideText01();

@@ -15,11 +15,12 @@ namespace Windows.UI.Xaml
     {
         private static Application current;
 
-        /// <summary>The application created last is the current one.</summary>
+        /// <summary>The application created last is the current one; a new launch has an open window.</summary>
         public Application()
         {
             Resources = new ResourceDictionary();
             current = this;
+            Window.Current.IsClosed = false;
         }
 
         /// <summary>One per process, created on first use.</summary>
@@ -63,7 +64,7 @@ namespace Windows.UI.Xaml
         public CoreWindow CoreWindow { get; private set; }
 
         /// <summary>True once Close() was called (read by the host).</summary>
-        public bool IsClosed { get; private set; }
+        public bool IsClosed { get; internal set; }
 
         public event WindowSizeChangedEventHandler SizeChanged;
 

@@ -1,0 +1,259 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
+using Common.Model;
+using Common.Services;
+using Common.Services.SystemInformation;
+using Common.Utilities;
+using Common.Utilities.Wrappers.Storage;
+using Windows.ApplicationModel;
+using Windows.Globalization;
+using Windows.Storage;
+using Xunit;
+using BrandType = Common.Model.MachineInformation.BrandType;
+using EnclosureType = Common.Model.MachineInformation.EnclosureType;
+
+namespace Common.Tests
+{
+    public class MachineInformationTests : IDisposable
+    {
+        private static readonly string SavedFile = "MachineInformation.xml";
+        private static readonly string RootCustomData = Path.Combine(Package.Current.InstalledLocation.Path, "custom.data");
+        private static readonly string MetadataFolder = Path.Combine(Package.Current.InstalledLocation.Path, "microsoft.system.package.metadata");
+
+        /// <summary>
+        /// A clean host with no saved file (TestHost.Start may save one through the example's
+        /// notifier) and SystemInformationManager's process-wide results cleared, as at a program start.
+        /// </summary>
+        private static void StartFresh()
+        {
+            TestHost.Start();
+            ApplicationData.Current.ClearAsync().Wait();
+            ResetManager();
+        }
+
+        /// <summary>Also after each test, so no other test gets this class's machine values.</summary>
+        public void Dispose()
+        {
+            ResetManager();
+        }
+
+        private static void ResetManager()
+        {
+            foreach (string name in new[] { "_machineInformation", "_hasAlreadyMadeDriverRequest", "_hasAlreadyGotLocaleInformation" })
+            {
+                typeof(SystemInformationManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        private static SystemInformationManager NewManager(IMachineInformationAgent driver)
+        {
+            return new SystemInformationManager(new MachineInformationFileAgent(), new DeviceEnumeratorInformationAgent(), driver);
+        }
+
+        private static MachineInformation ReadSavedFile()
+        {
+            return SimpleSerializer.Deserialize<MachineInformation>(File.ReadAllText(Path.Combine(ApplicationData.Current.LocalFolder.Path, SavedFile)));
+        }
+
+        private static void WriteCustomData(string path, string family)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            MachineInformation information = new MachineInformation { Family = family, DateCreated = new MachineInformation.DateStampType(new DateTime(2014, 3, 5)) };
+            File.WriteAllText(path, SimpleSerializer.Serialize(new CustomData { MachineInformation = information }));
+        }
+
+        private static void DeleteCustomData()
+        {
+            File.Delete(RootCustomData);
+            if (Directory.Exists(MetadataFolder))
+            {
+                Directory.Delete(MetadataFolder, true);
+            }
+        }
+
+        private static MachineInformationFileAgent NewFileAgent()
+        {
+            return new MachineInformationFileAgent(new StorageFolderWrapper(ApplicationData.Current.LocalFolder));
+        }
+
+        [Fact]
+        public async Task ManagerMergesDriverValuesWithDefaultsRegionAndBrandAndSavesThem()
+        {
+            StartFresh();
+            TestHost.WriteDmiFolder(new Dictionary<string, string>
+            {
+                { "sys_vendor", "LENOVO" }, { "product_version", "ThinkPad T14" }, { "product_family", "T14 Gen 1" },
+                { "product_serial", "PF12345" }, { "product_name", "20S0" }, { "bios_version", "R1AET" }
+            });
+            CultureInfo culture = CultureInfo.CurrentUICulture;
+            CultureInfo.CurrentUICulture = new CultureInfo("fr-CA");
+            MachineInformation information;
+            try
+            {
+                information = await NewManager(new DriverMachineInformationAgent()).GetSystemInformationAsync(true);
+            }
+            finally
+            {
+                CultureInfo.CurrentUICulture = culture;
+            }
+
+            Assert.Equal(new[] { "LENOVO", "ThinkPad T14", "T14 Gen 1", "PF12345", "20S0", "R1AET" },
+                new[] { information.Manufacturer, information.Family, information.SubBrand, information.SerialNumber, information.MTM, information.BiosVersion });
+            Assert.Equal(MachineInformation.DefaultValues.WebService, information.Webservice);
+            Assert.Equal(BrandType.Think, information.Brand);
+            Assert.Equal(new GeographicRegion().CodeTwoLetter.ToLowerInvariant(), information.CountryCode);
+            Assert.Equal("fr", information.Locale);
+
+            MachineInformation saved = ReadSavedFile();
+            Assert.Equal("ThinkPad T14", saved.Family);
+            Assert.Equal(BrandType.Think, saved.Brand);
+            Assert.Equal(information.CountryCode, saved.CountryCode);
+        }
+
+        [Theory]
+        [InlineData("IdeaPad 5", BrandType.Idea)]
+        [InlineData("Vostro 3500", BrandType.Evritra)]
+        public async Task ManagerWithoutDriverTakesDeviceEnumeratorValuesAndBrandFromFamily(string family, BrandType brand)
+        {
+            StartFresh();
+            TestHost.WriteDmiFolder(new Dictionary<string, string> { { "sys_vendor", "Maker" }, { "product_version", family }, { "product_name", "Model" } });
+
+            // On the stand-in the driver and the enumerator read one folder, so "no driver" is no agent.
+            MachineInformation information = await NewManager(null).GetSystemInformationAsync(false);
+
+            Assert.Equal("Maker", information.Manufacturer);
+            Assert.Equal(family, information.Family);
+            Assert.Equal("Model", information.MTM);
+            Assert.Null(information.SerialNumber);
+            Assert.Equal(brand, information.Brand);
+            Assert.Equal(MachineInformation.DefaultValues.WebService, information.Webservice);
+        }
+
+        [Fact]
+        public async Task NextManagerReadsTheSavedFileAndKeepsItsOwnBrand()
+        {
+            StartFresh();
+            await new MachineInformationFileAgent().SaveMachineInformationAsync(new MachineInformation
+            {
+                Family = "ThinkCentre", SubBrand = "M90", SerialNumber = "S1", Brand = BrandType.Other, Webservice = "http://127.0.0.1/service"
+            });
+            TestHost.WriteDmiFolder(new Dictionary<string, string> { { "product_version", "IdeaPad" }, { "bios_version", "B2" } });
+
+            MachineInformation information = await NewManager(new DriverMachineInformationAgent()).GetSystemInformationAsync(false);
+
+            // A complete saved copy is used as it is: the driver is not asked.
+            Assert.Equal("ThinkCentre", information.Family);
+            Assert.Null(information.BiosVersion);
+            Assert.Equal(BrandType.Other, information.Brand);
+            Assert.Equal("http://127.0.0.1/service", information.Webservice);
+            Assert.Equal(new GeographicRegion().CodeTwoLetter.ToLowerInvariant(), ReadSavedFile().CountryCode);
+        }
+
+        [Fact]
+        public async Task ManagerGivesDefaultsWhenNothingCanBeLoaded()
+        {
+            StartFresh();
+
+            MachineInformation information = await new SystemInformationManager().GetSystemInformationAsync(true);
+
+            Assert.NotNull(information);
+            Assert.Equal(MachineInformation.DefaultValues.WebService, information.Webservice);
+            Assert.Equal(MachineInformation.DefaultValues.Brand, information.Brand);
+        }
+
+        [Fact]
+        public async Task FileAgentLoadsPackageMetadataCustomDataAndSavesItWithDefaultsAndDate()
+        {
+            StartFresh();
+            try
+            {
+                WriteCustomData(Path.Combine(MetadataFolder, "custom.data"), "Meta");
+                WriteCustomData(RootCustomData, "Root");
+
+                MachineInformation information = await NewFileAgent().GetMachineInformationAsync();
+
+                Assert.Equal("Meta", information.Family);
+                MachineInformation saved = ReadSavedFile();
+                Assert.Equal("Meta", saved.Family);
+                Assert.Equal(MachineInformation.DefaultValues.WebService, saved.Webservice);
+                Assert.Equal(MachineInformation.DefaultValues.Brand, saved.Brand);
+                Assert.Equal(DateTime.Today, saved.DateCreated.DateStamp);
+            }
+            finally
+            {
+                DeleteCustomData();
+            }
+        }
+
+        [Fact]
+        public async Task FileAgentPrefersSavedFileThenRootCustomDataAndGivesNullForUnreadableContent()
+        {
+            StartFresh();
+            try
+            {
+                WriteCustomData(RootCustomData, "Root");
+                Assert.Equal("Root", (await NewFileAgent().GetMachineInformationAsync()).Family);
+
+                WriteCustomData(Path.Combine(MetadataFolder, "custom.data"), "Meta");
+                Assert.Equal("Root", (await NewFileAgent().GetMachineInformationAsync()).Family);
+
+                File.WriteAllText(Path.Combine(ApplicationData.Current.LocalFolder.Path, SavedFile), "not xml");
+                File.WriteAllText(Path.Combine(MetadataFolder, "custom.data"), "not xml");
+                Assert.Null(await NewFileAgent().GetMachineInformationAsync());
+            }
+            finally
+            {
+                DeleteCustomData();
+            }
+        }
+
+        [Fact]
+        public async Task DriverAgentReadsTheDriversValues()
+        {
+            // The example's agent was asked once without the driver: that null is not kept.
+            DriverMachineInformationAgent driver = TestHost.Start().Driver;
+            TestHost.WriteDmiFolder(new Dictionary<string, string>
+            {
+                { "sys_vendor", "LENOVO" }, { "product_version", "ThinkPad X1" }, { "product_family", "X1 Carbon" },
+                { "product_serial", "PF999" }, { "product_name", "20A7" }, { "bios_version", "GRET" }
+            });
+
+            MachineInformation information = await driver.GetMachineInformationAsync();
+
+            Assert.True(await driver.AreDependenciesPresent());
+            Assert.Equal(new[] { "LENOVO", "ThinkPad X1", "X1 Carbon", "PF999", "20A7", "GRET" },
+                new[] { information.Manufacturer, information.Family, information.SubBrand, information.SerialNumber, information.MTM, information.BiosVersion });
+            // The driver has no brand or enclosure text: both read None.
+            Assert.Equal(BrandType.None, information.Brand);
+            Assert.Equal(EnclosureType.None, information.Enclosure);
+        }
+
+        [Fact]
+        public async Task DriverAgentWithoutDriverHasNoDependenciesNorValuesAndCannotSave()
+        {
+            TestHost.Start();
+            DriverMachineInformationAgent driver = new DriverMachineInformationAgent();
+
+            Assert.False(await driver.AreDependenciesPresent());
+            Assert.Null(await driver.GetMachineInformationAsync());
+            await Assert.ThrowsAsync<NotSupportedException>(() => driver.SaveMachineInformationAsync(new MachineInformation()));
+        }
+
+        [Fact]
+        public async Task DeviceEnumeratorAgentReadsMakerAndModelOfTheRootContainer()
+        {
+            TestHost.Start();
+            TestHost.WriteDmiFolder(new Dictionary<string, string> { { "sys_vendor", "Maker" }, { "product_name", "20S0" }, { "product_version", "ThinkPad T14" } });
+
+            MachineInformation information = await new DeviceEnumeratorInformationAgent().GetMachineInformationAsync();
+
+            Assert.Equal("Maker", information.Manufacturer);
+            Assert.Equal("20S0", information.MTM);
+            Assert.Equal("ThinkPad T14", information.Family);
+        }
+    }
+}
