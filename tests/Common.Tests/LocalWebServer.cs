@@ -39,15 +39,14 @@ namespace Common.Tests
             _answers[path] = Tuple.Create(status, body);
         }
 
-        /// <summary>Sends every request of HttpClient (made after this call) through this server.</summary>
+        /// <summary>Sends every request of HttpClient (made after this call) to another machine through this server.</summary>
         public void UseAsProxy()
         {
-            System.Net.Http.HttpClient.DefaultProxy = new WebProxy(BaseAddress);
+            System.Net.Http.HttpClient.DefaultProxy = new WebProxy(BaseAddress, true);
         }
 
         public void Dispose()
         {
-            System.Net.Http.HttpClient.DefaultProxy = new WebProxy();
             _listener.Stop();
         }
 

@@ -15,6 +15,12 @@ namespace Common.Tests
     internal static class TestHost
     {
         /// <summary>
+        /// Knows no address: the web addresses fixed in the code reach it as their proxy, so no
+        /// run leaves this machine.
+        /// </summary>
+        private static readonly LocalWebServer Offline = new LocalWebServer();
+
+        /// <summary>
         /// The app's services, with the library's styles and the Think theme merged and a
         /// 1366x768 window.
         /// </summary>
@@ -22,6 +28,7 @@ namespace Common.Tests
         {
             ApplicationData.Current.ClearAsync().Wait();
             Messenger.Reset();
+            Offline.UseAsProxy();
             Environment.SetEnvironmentVariable("DMI_FOLDER", Path.Combine(Path.GetTempPath(), "no-dmi-folder"));
 
             Application application = new Application();
