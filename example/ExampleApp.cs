@@ -61,18 +61,18 @@ namespace Example
             SecondaryTileImage = new Uri("ms-appx:///Assets/" + id + ".png");
         }
 
-        public string ID { get; private set; }
-        public string Title { get; private set; }
-        public string Description { get; private set; }
-        public Type HomePage { get; private set; }
-        public bool CanUserHide { get; private set; }
-        public Color BackgroundColor { get; private set; }
-        public Uri BackgroundImage { get; private set; }
-        public Uri BackgroundImageMini { get; private set; }
-        public ISectionBadge Badge { get; private set; }
-        public Uri SecondaryTileImage { get; private set; }
-        public Uri SecondaryTileWideImage { get; private set; }
-        public Uri SecondaryTileSmallImage { get; private set; }
+        public string ID { get; set; }
+        public string Title { get; set; }
+        public string Description { get; set; }
+        public Type HomePage { get; set; }
+        public bool CanUserHide { get; set; }
+        public Color BackgroundColor { get; set; }
+        public Uri BackgroundImage { get; set; }
+        public Uri BackgroundImageMini { get; set; }
+        public ISectionBadge Badge { get; set; }
+        public Uri SecondaryTileImage { get; set; }
+        public Uri SecondaryTileWideImage { get; set; }
+        public Uri SecondaryTileSmallImage { get; set; }
     }
 
     /// <summary>

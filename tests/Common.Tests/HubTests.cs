@@ -44,22 +44,6 @@ namespace Common.Tests
             }
         }
 
-        private sealed class LookSection : ISection
-        {
-            public string ID { get; set; }
-            public string Title { get { return ID; } }
-            public string Description { get { return ID + " tile"; } }
-            public Type HomePage { get; set; }
-            public bool CanUserHide { get { return true; } }
-            public Color BackgroundColor { get; set; }
-            public Uri BackgroundImage { get; set; }
-            public Uri BackgroundImageMini { get; set; }
-            public ISectionBadge Badge { get; set; }
-            public Uri SecondaryTileImage { get; set; }
-            public Uri SecondaryTileWideImage { get; set; }
-            public Uri SecondaryTileSmallImage { get; set; }
-        }
-
         private static HubViewModel Hub(ExampleServices s, ISectionFactory factory, ProductInformationPopupViewModel popup = null)
         {
             return new HubViewModel(factory, s.Navigation, s.Settings, s.Tiles, s.SystemInformation, popup ?? new ProductInformationPopupViewModel());
@@ -311,15 +295,15 @@ namespace Common.Tests
             Color red = Color.FromArgb(255, 200, 0, 0);
             Uri image = new Uri("ms-appx:///Assets/Cover.png");
             Factory factory = new Factory();
-            factory.Sections.Add(new LookSection { ID = "Red", BackgroundColor = red, HomePage = typeof(ExampleHomePage), Badge = new SectionBadge { Content = " 12345 ", Visible = Visibility.Visible } });
-            factory.Sections.Add(new LookSection { ID = "Image", BackgroundImage = image, Badge = new SectionBadge { Content = "0", Visible = Visibility.Visible } });
-            factory.Sections.Add(new LookSection { ID = "Blank", Badge = new SectionBadge { Content = "  ", Visible = Visibility.Visible } });
-            factory.Sections.Add(new LookSection { ID = "Off", Badge = new SectionBadge { Content = "5", Visible = Visibility.Collapsed } });
+            factory.Sections.Add(new ExampleSection("Red", "Red", true, typeof(ExampleHomePage), " 12345 ") { BackgroundColor = red });
+            factory.Sections.Add(new ExampleSection("Image", "Image", true, null, "0") { BackgroundImage = image });
+            factory.Sections.Add(new ExampleSection("Blank", "Blank", true, null, "  "));
+            factory.Sections.Add(new ExampleSection("Off", "Off", true, null, "5") { Badge = new SectionBadge { Content = "5", Visible = Visibility.Collapsed } });
             HubViewModel hub = await Load(s, factory);
             Assert.Equal(new ExampleApplicationInformation().Title, hub.PageTitle);
 
             SectionViewModel tile = Tile(hub, "Red");
-            Assert.Equal("Red tile", tile.Description);
+            Assert.Equal("Red section", tile.Description);
             Assert.Equal(red, ((SolidColorBrush)tile.CoverBackground).Color);
             Assert.Equal("123", tile.BadgeText);
             Assert.Equal(Visibility.Visible, tile.BadgeVisibility);

@@ -476,21 +476,6 @@ namespace Common.Tests
             }
         }
 
-        private sealed class FixedSystemInformation : ISystemInformationManager
-        {
-            public MachineInformation Machine;
-
-            public Task<MachineInformation> GetSystemInformationAsync()
-            {
-                return Task.FromResult(Machine);
-            }
-
-            public Task<MachineInformation> GetSystemInformationAsync(bool greedy)
-            {
-                return Task.FromResult(Machine);
-            }
-        }
-
         private static MessageActionListType Actions(params string[] countries)
         {
             MessageActionListType actions = new MessageActionListType();

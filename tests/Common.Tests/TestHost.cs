@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
+using Common.Model;
+using Common.Services;
 using Example;
 using GalaSoft.MvvmLight.Messaging;
 using Windows.Storage;
@@ -52,6 +55,25 @@ namespace Common.Tests
             }
             Environment.SetEnvironmentVariable("DMI_FOLDER", folder);
             return folder;
+        }
+    }
+
+    /// <summary>
+    /// Machine information a test chooses, where the real manager keeps the machine's own for the
+    /// life of the process.
+    /// </summary>
+    internal sealed class FixedSystemInformation : ISystemInformationManager
+    {
+        public MachineInformation Machine;
+
+        public Task<MachineInformation> GetSystemInformationAsync()
+        {
+            return Task.FromResult(Machine);
+        }
+
+        public Task<MachineInformation> GetSystemInformationAsync(bool greedy)
+        {
+            return Task.FromResult(Machine);
         }
     }
 }

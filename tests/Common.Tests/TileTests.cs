@@ -21,22 +21,6 @@ namespace Common.Tests
 {
     public class TileTests
     {
-        private sealed class Section : ISection
-        {
-            public string ID { get; set; }
-            public string Title { get; set; }
-            public string Description { get; set; }
-            public Type HomePage { get; set; }
-            public bool CanUserHide { get; set; }
-            public Color BackgroundColor { get; set; }
-            public Uri BackgroundImage { get; set; }
-            public Uri BackgroundImageMini { get; set; }
-            public ISectionBadge Badge { get; set; }
-            public Uri SecondaryTileImage { get; set; }
-            public Uri SecondaryTileWideImage { get; set; }
-            public Uri SecondaryTileSmallImage { get; set; }
-        }
-
         private static TileUpdater Tile
         {
             get { return TileUpdateManager.CreateTileUpdaterForApplication(); }
@@ -190,10 +174,9 @@ namespace Common.Tests
             TestHost.Start();
             SecondaryTileManager tiles = new SecondaryTileManager();
             Uri logo = new Uri("ms-appx:///Assets/Logo.png");
-            Section section = new Section
+            ExampleSection section = new ExampleSection("Logos" + Guid.NewGuid().ToString("N"), "Logos", true, null, null)
             {
-                ID = "Logos" + Guid.NewGuid().ToString("N"), Title = "Logos", SecondaryTileImage = logo,
-                SecondaryTileWideImage = new Uri("ms-appx:///Assets/Wide.png"), SecondaryTileSmallImage = new Uri("ms-appx:///Assets/Small.png")
+                SecondaryTileImage = logo, SecondaryTileWideImage = new Uri("ms-appx:///Assets/Wide.png"), SecondaryTileSmallImage = new Uri("ms-appx:///Assets/Small.png")
             };
 
             Assert.True(await tiles.CreateSecondaryTile(section));
@@ -205,11 +188,11 @@ namespace Common.Tests
             await Assert.ThrowsAsync<ArgumentNullException>(() => tiles.DoesTileExist(null));
             await Assert.ThrowsAsync<ArgumentNullException>(() => tiles.RemoveSecondaryTile(null));
             string id = "Missing" + Guid.NewGuid().ToString("N");
-            foreach (Section incomplete in new[]
+            foreach (ExampleSection incomplete in new[]
             {
-                new Section { ID = "", Title = "No id", SecondaryTileImage = logo },
-                new Section { ID = id, Title = null, SecondaryTileImage = logo },
-                new Section { ID = id, Title = "No logo" },
+                new ExampleSection("", "No id", true, null, null) { SecondaryTileImage = logo },
+                new ExampleSection(id, null, true, null, null) { SecondaryTileImage = logo },
+                new ExampleSection(id, "No logo", true, null, null) { SecondaryTileImage = null },
             })
             {
                 await Assert.ThrowsAsync<NullReferenceException>(() => tiles.CreateSecondaryTile(incomplete));

@@ -78,26 +78,6 @@ namespace Common.Tests
             }
         }
 
-        private sealed class FixedSystemInformation : ISystemInformationManager
-        {
-            private readonly BrandType _brand;
-
-            public FixedSystemInformation(BrandType brand)
-            {
-                _brand = brand;
-            }
-
-            public Task<MachineInformation> GetSystemInformationAsync()
-            {
-                return GetSystemInformationAsync(false);
-            }
-
-            public Task<MachineInformation> GetSystemInformationAsync(bool greedy)
-            {
-                return Task.FromResult(new MachineInformation { Brand = _brand });
-            }
-        }
-
         private static readonly FieldInfo OnlineIndicator = typeof(DependencyAvailabilityNotificationView)
             .GetNestedType("OnlineDependencyChecker", BindingFlags.NonPublic).GetField("_showDependencyEnabled", BindingFlags.NonPublic | BindingFlags.Static);
 
@@ -411,9 +391,9 @@ namespace Common.Tests
             StartHost();
             // Hiding is kept for later instances in a static; start from shown.
             typeof(DependencyAvailabilityNotificationViewModel).GetField("_globalIsVisible", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-            DependencyAvailabilityNotificationViewModel think = new DependencyAvailabilityNotificationViewModel(new FixedSystemInformation(BrandType.Think), new DriverMachineInformationAgent());
+            DependencyAvailabilityNotificationViewModel think = new DependencyAvailabilityNotificationViewModel(new FixedSystemInformation { Machine = new MachineInformation { Brand = BrandType.Think } }, new DriverMachineInformationAgent());
             Assert.True(think.IsVisible);
-            Assert.False(new DependencyAvailabilityNotificationViewModel(new FixedSystemInformation(BrandType.Idea), new DriverMachineInformationAgent()).IsVisible);
+            Assert.False(new DependencyAvailabilityNotificationViewModel(new FixedSystemInformation { Machine = new MachineInformation { Brand = BrandType.Idea } }, new DriverMachineInformationAgent()).IsVisible);
 
             Assert.Contains("Install it now", think.NotificationText);
             think.InstallButtonCommand.Execute(null);
@@ -421,7 +401,7 @@ namespace Common.Tests
             Assert.Contains("restart the app", think.NotificationText);
 
             TestHost.WriteDmiFolder(new Dictionary<string, string> { { "product_serial", "PF0ABCDE" } });
-            Assert.False(new DependencyAvailabilityNotificationViewModel(new FixedSystemInformation(BrandType.Think), new DriverMachineInformationAgent()).IsVisible);
+            Assert.False(new DependencyAvailabilityNotificationViewModel(new FixedSystemInformation { Machine = new MachineInformation { Brand = BrandType.Think } }, new DriverMachineInformationAgent()).IsVisible);
         }
 
         [Fact]
