@@ -109,6 +109,18 @@ namespace Windows.UI.Xaml
             }
         }
 
+        /// <summary>Makes value the single child in place of current (Border.Child, Popup.Child).</summary>
+        internal UIElement ReplaceChild(UIElement current, UIElement value)
+        {
+            if (value != current)
+            {
+                AddChild(value);
+                RemoveChild(current);
+            }
+
+            return value;
+        }
+
         internal virtual void OnTreeParentChanged()
         {
         }

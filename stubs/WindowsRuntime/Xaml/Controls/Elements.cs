@@ -198,15 +198,7 @@ namespace Windows.UI.Xaml.Controls.Primitives
         public UIElement Child
         {
             get { return child; }
-            set
-            {
-                if (value != child)
-                {
-                    AddChild(value);
-                    RemoveChild(child);
-                    child = value;
-                }
-            }
+            set { child = ReplaceChild(child, value); }
         }
 
         public bool IsOpen

@@ -165,15 +165,7 @@ namespace Windows.UI.Xaml.Controls
         public UIElement Child
         {
             get { return child; }
-            set
-            {
-                if (value != child)
-                {
-                    AddChild(value);
-                    RemoveChild(child);
-                    child = value;
-                }
-            }
+            set { child = ReplaceChild(child, value); }
         }
 
         public Brush Background { get; set; }
