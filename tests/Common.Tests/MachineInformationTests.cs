@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Threading.Tasks;
 using Common.Model;
 using Common.Services;
@@ -24,29 +23,10 @@ namespace Common.Tests
         private static readonly string RootCustomData = Path.Combine(Package.Current.InstalledLocation.Path, "custom.data");
         private static readonly string MetadataFolder = Path.Combine(Package.Current.InstalledLocation.Path, "microsoft.system.package.metadata");
 
-        /// <summary>
-        /// A clean host with no saved file (TestHost.Start may save one through the example's
-        /// notifier) and SystemInformationManager's process-wide results cleared, as at a program start.
-        /// </summary>
-        private static void StartFresh()
-        {
-            TestHost.Start();
-            ApplicationData.Current.ClearAsync().Wait();
-            ResetManager();
-        }
-
-        /// <summary>Also after each test, so no other test gets this class's machine values.</summary>
+        /// <summary>After each test, so no other test gets this class's machine values.</summary>
         public void Dispose()
         {
-            ResetManager();
-        }
-
-        private static void ResetManager()
-        {
-            foreach (string name in new[] { "_machineInformation", "_hasAlreadyMadeDriverRequest", "_hasAlreadyGotLocaleInformation" })
-            {
-                typeof(SystemInformationManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            }
+            TestHost.ResetSystemInformation();
         }
 
         private static SystemInformationManager NewManager(IMachineInformationAgent driver)
@@ -83,11 +63,11 @@ namespace Common.Tests
         [Fact]
         public async Task ManagerMergesDriverValuesWithDefaultsRegionAndBrandAndSavesThem()
         {
-            StartFresh();
+            TestHost.StartFresh();
             TestHost.WriteDmiFolder(new Dictionary<string, string>
             {
-                { "sys_vendor", "LENOVO" }, { "product_version", "ThinkPad T14" }, { "product_family", "T14 Gen 1" },
-                { "product_serial", "PF12345" }, { "product_name", "20S0" }, { "bios_version", "R1AET" }
+                { "sys_vendor", "Evritra" }, { "product_version", "Think Desk 7" }, { "product_family", "Desk 7 Gen 2" },
+                { "product_serial", "EV12345" }, { "product_name", "7Q0042EV" }, { "bios_version", "EVB-9" }
             });
             CultureInfo culture = CultureInfo.CurrentUICulture;
             CultureInfo.CurrentUICulture = new CultureInfo("fr-CA");
@@ -101,7 +81,7 @@ namespace Common.Tests
                 CultureInfo.CurrentUICulture = culture;
             }
 
-            Assert.Equal(new[] { "LENOVO", "ThinkPad T14", "T14 Gen 1", "PF12345", "20S0", "R1AET" },
+            Assert.Equal(new[] { "Evritra", "Think Desk 7", "Desk 7 Gen 2", "EV12345", "7Q0042EV", "EVB-9" },
                 new[] { information.Manufacturer, information.Family, information.SubBrand, information.SerialNumber, information.MTM, information.BiosVersion });
             Assert.Equal(MachineInformation.DefaultValues.WebService, information.Webservice);
             Assert.Equal(BrandType.Think, information.Brand);
@@ -109,17 +89,17 @@ namespace Common.Tests
             Assert.Equal("fr", information.Locale);
 
             MachineInformation saved = ReadSavedFile();
-            Assert.Equal("ThinkPad T14", saved.Family);
+            Assert.Equal("Think Desk 7", saved.Family);
             Assert.Equal(BrandType.Think, saved.Brand);
             Assert.Equal(information.CountryCode, saved.CountryCode);
         }
 
         [Theory]
-        [InlineData("IdeaPad 5", BrandType.Idea)]
-        [InlineData("Vostro 3500", BrandType.Evritra)]
+        [InlineData("Idea Slate 3", BrandType.Idea)]
+        [InlineData("Evritra Office 5", BrandType.Evritra)]
         public async Task ManagerWithoutDriverTakesDeviceEnumeratorValuesAndBrandFromFamily(string family, BrandType brand)
         {
-            StartFresh();
+            TestHost.StartFresh();
             TestHost.WriteDmiFolder(new Dictionary<string, string> { { "sys_vendor", "Maker" }, { "product_version", family }, { "product_name", "Model" } });
 
             // On the stand-in the driver and the enumerator read one folder, so "no driver" is no agent.
@@ -136,17 +116,17 @@ namespace Common.Tests
         [Fact]
         public async Task NextManagerReadsTheSavedFileAndKeepsItsOwnBrand()
         {
-            StartFresh();
+            TestHost.StartFresh();
             await new MachineInformationFileAgent().SaveMachineInformationAsync(new MachineInformation
             {
-                Family = "ThinkCentre", SubBrand = "M90", SerialNumber = "S1", Brand = BrandType.Other, Webservice = "http://127.0.0.1/service"
+                Family = "Think Tower 2", SubBrand = "Tower 2", SerialNumber = "S1", Brand = BrandType.Other, Webservice = "http://127.0.0.1/service"
             });
-            TestHost.WriteDmiFolder(new Dictionary<string, string> { { "product_version", "IdeaPad" }, { "bios_version", "B2" } });
+            TestHost.WriteDmiFolder(new Dictionary<string, string> { { "product_version", "Idea Slate 3" }, { "bios_version", "EVB-2" } });
 
             MachineInformation information = await NewManager(new DriverMachineInformationAgent()).GetSystemInformationAsync(false);
 
             // A complete saved copy is used as it is: the driver is not asked.
-            Assert.Equal("ThinkCentre", information.Family);
+            Assert.Equal("Think Tower 2", information.Family);
             Assert.Null(information.BiosVersion);
             Assert.Equal(BrandType.Other, information.Brand);
             Assert.Equal("http://127.0.0.1/service", information.Webservice);
@@ -156,7 +136,7 @@ namespace Common.Tests
         [Fact]
         public async Task ManagerGivesDefaultsWhenNothingCanBeLoaded()
         {
-            StartFresh();
+            TestHost.StartFresh();
 
             MachineInformation information = await new SystemInformationManager().GetSystemInformationAsync(true);
 
@@ -168,7 +148,7 @@ namespace Common.Tests
         [Fact]
         public async Task FileAgentLoadsPackageMetadataCustomDataAndSavesItWithDefaultsAndDate()
         {
-            StartFresh();
+            TestHost.StartFresh();
             try
             {
                 WriteCustomData(Path.Combine(MetadataFolder, "custom.data"), "Meta");
@@ -192,7 +172,7 @@ namespace Common.Tests
         [Fact]
         public async Task FileAgentPrefersSavedFileThenRootCustomDataAndGivesNullForUnreadableContent()
         {
-            StartFresh();
+            TestHost.StartFresh();
             try
             {
                 WriteCustomData(RootCustomData, "Root");
@@ -218,14 +198,14 @@ namespace Common.Tests
             DriverMachineInformationAgent driver = TestHost.Start().Driver;
             TestHost.WriteDmiFolder(new Dictionary<string, string>
             {
-                { "sys_vendor", "LENOVO" }, { "product_version", "ThinkPad X1" }, { "product_family", "X1 Carbon" },
-                { "product_serial", "PF999" }, { "product_name", "20A7" }, { "bios_version", "GRET" }
+                { "sys_vendor", "Evritra" }, { "product_version", "Think Book 9" }, { "product_family", "Book 9 Pro" },
+                { "product_serial", "EV999" }, { "product_name", "7Q0099EV" }, { "bios_version", "EVB-4" }
             });
 
             MachineInformation information = await driver.GetMachineInformationAsync();
 
             Assert.True(await driver.AreDependenciesPresent());
-            Assert.Equal(new[] { "LENOVO", "ThinkPad X1", "X1 Carbon", "PF999", "20A7", "GRET" },
+            Assert.Equal(new[] { "Evritra", "Think Book 9", "Book 9 Pro", "EV999", "7Q0099EV", "EVB-4" },
                 new[] { information.Manufacturer, information.Family, information.SubBrand, information.SerialNumber, information.MTM, information.BiosVersion });
             // The driver has no brand or enclosure text: both read None.
             Assert.Equal(BrandType.None, information.Brand);
@@ -247,13 +227,13 @@ namespace Common.Tests
         public async Task DeviceEnumeratorAgentReadsMakerAndModelOfTheRootContainer()
         {
             TestHost.Start();
-            TestHost.WriteDmiFolder(new Dictionary<string, string> { { "sys_vendor", "Maker" }, { "product_name", "20S0" }, { "product_version", "ThinkPad T14" } });
+            TestHost.WriteDmiFolder(new Dictionary<string, string> { { "sys_vendor", "Maker" }, { "product_name", "7Q0042EV" }, { "product_version", "Think Desk 7" } });
 
             MachineInformation information = await new DeviceEnumeratorInformationAgent().GetMachineInformationAsync();
 
             Assert.Equal("Maker", information.Manufacturer);
-            Assert.Equal("20S0", information.MTM);
-            Assert.Equal("ThinkPad T14", information.Family);
+            Assert.Equal("7Q0042EV", information.MTM);
+            Assert.Equal("Think Desk 7", information.Family);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace Common.Tests
             MachineInformation machine = new MachineInformation
             {
                 DateCreated = new MachineInformation.DateStampType(new DateTime(2014, 3, 5, 10, 30, 0)),
-                Brand = Brand.NecConsumer, Family = "T440", MTM = "20B6", SerialNumber = "PF0ABCDE", CountryCode = "us", Locale = "en-US",
+                Brand = Brand.NecConsumer, Family = "Desk 7", MTM = "7Q0042EV", SerialNumber = "EV0ABCDE", CountryCode = "us", Locale = "en-US",
                 Webservice = "http://web.test/", Enclosure = MachineInformation.EnclosureType.AllInOne,
                 PreloadTagList = new MachineInformation.PreloadTagListType { "tag1", "tag2" },
             };
@@ -73,7 +73,7 @@ namespace Common.Tests
             Assert.Equal(new DateTime(2014, 3, 5), readMachine.DateCreated.DateStamp);
             Assert.Equal(SimpleSerializer.Serialize(machine), SimpleSerializer.Serialize(readMachine));
             Assert.Equal(Brand.NecConsumer, readMachine.Brand);
-            Assert.Equal("PF0ABCDE", readMachine.SerialNumber);
+            Assert.Equal("EV0ABCDE", readMachine.SerialNumber);
             Assert.Equal(new[] { "tag1", "tag2" }, readMachine.PreloadTagList);
         }
 

@@ -413,11 +413,11 @@ namespace Common.Tests
             message.MessageFilter = new MessageFilter
             {
                 BrandList = new List<NegatableBrand> { new NegatableBrand(false, Brand.None), new NegatableBrand(false, Brand.Think) },
-                SubBrandList = new List<NegatableString> { new NegatableString(false, "thinkpad") },
+                SubBrandList = new List<NegatableString> { new NegatableString(false, "think desk") },
                 CountryList = new List<NegatableString> { new NegatableString(true, "DE"), new NegatableString(false, "us") },
-                FamilyList = new List<NegatableString> { new NegatableString(false, "T440") },
+                FamilyList = new List<NegatableString> { new NegatableString(false, "Desk 7") },
                 LangList = new List<string> { "EN-us" },
-                MtmList = new List<NegatableString> { new NegatableString(false, "20B6") },
+                MtmList = new List<NegatableString> { new NegatableString(false, "7Q0042EV") },
             };
             set(message.MessageFilter);
             return message;
@@ -426,7 +426,7 @@ namespace Common.Tests
         [Fact]
         public void MessagesAreEligibleWhenEveryFilterListMatchesTheMachine()
         {
-            MachineInformation machine = new MachineInformation { Brand = Brand.Think, SubBrand = "ThinkPad", CountryCode = "US", Family = "T440", Locale = "en-US", MTM = "20B6" };
+            MachineInformation machine = new MachineInformation { Brand = Brand.Think, SubBrand = "Think Desk", CountryCode = "US", Family = "Desk 7", Locale = "en-US", MTM = "7Q0042EV" };
             Func<EvritraMessage, bool> eligible = m => MachineEligibilityFilter.IsMessageEligible(m, machine);
             EvritraMessage matching = Filtered(f => { });
             EvritraMessage noContent = Message();
@@ -438,14 +438,14 @@ namespace Common.Tests
             Assert.False(eligible(noContent));
             Assert.False(eligible(Message(-1)));
             Assert.False(eligible(Filtered(f => f.BrandList = new List<NegatableBrand> { new NegatableBrand(true, Brand.Think) })));
-            Assert.False(eligible(Filtered(f => f.SubBrandList[0].Value = "ThinkCentre")));
+            Assert.False(eligible(Filtered(f => f.SubBrandList[0].Value = "Think Tower")));
             Assert.False(eligible(Filtered(f => f.CountryList = new List<NegatableString> { new NegatableString(true, "US") })));
-            Assert.False(eligible(Filtered(f => f.FamilyList[0].Value = "X1")));
+            Assert.False(eligible(Filtered(f => f.FamilyList[0].Value = "Book 9")));
             Assert.False(eligible(Filtered(f => f.LangList[0] = "en")));
-            Assert.False(eligible(Filtered(f => f.MtmList[0].Value = "20B7")));
+            Assert.False(eligible(Filtered(f => f.MtmList[0].Value = "7Q0043EV")));
             // A list is not applied while the machine lacks that value.
             machine.SubBrand = null;
-            Assert.True(eligible(Filtered(f => f.SubBrandList[0].Value = "ThinkCentre")));
+            Assert.True(eligible(Filtered(f => f.SubBrandList[0].Value = "Think Tower")));
         }
 
         [Fact]
@@ -499,15 +499,26 @@ namespace Common.Tests
         [Fact]
         public async Task ActionFallsBackToNoCountryThenToTheUnitedStates()
         {
-            TestHost.Start();
-            ServiceManager.GetInstance().RegisterInstance<ISystemInformationManager>(
-                new FixedSystemInformation { Machine = new MachineInformation { CountryCode = "de" } });
-            MessageActionResolver resolver = new MessageActionResolver();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                // A German machine: the manager takes its country from the user's region.
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                CultureInfo.CurrentCulture.ClearCachedData();
+                TestHost.StartFresh();
+                MessageActionResolver resolver = new MessageActionResolver();
 
-            Assert.Equal("http://DE", (await resolver.ResolveActionAsync(Actions("US", "", "DE", "FR"))).Command);
-            Assert.Equal("http://", (await resolver.ResolveActionAsync(Actions("US", "", "FR"))).Command);
-            Assert.Equal("http://us", (await resolver.ResolveActionAsync(Actions("FR", "us"))).Command);
-            Assert.Null(await resolver.ResolveActionAsync(Actions("FR")));
+                Assert.Equal("http://DE", (await resolver.ResolveActionAsync(Actions("US", "", "DE", "FR"))).Command);
+                Assert.Equal("http://", (await resolver.ResolveActionAsync(Actions("US", "", "FR"))).Command);
+                Assert.Equal("http://us", (await resolver.ResolveActionAsync(Actions("FR", "us"))).Command);
+                Assert.Null(await resolver.ResolveActionAsync(Actions("FR")));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                culture.ClearCachedData();
+                TestHost.ResetSystemInformation();
+            }
         }
     }
 }

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading.Tasks;
-using Common.Model;
+using System.Reflection;
 using Common.Services;
 using Example;
 using GalaSoft.MvvmLight.Messaging;
@@ -56,24 +55,25 @@ namespace Common.Tests
             Environment.SetEnvironmentVariable("DMI_FOLDER", folder);
             return folder;
         }
-    }
 
-    /// <summary>
-    /// Machine information a test chooses, where the real manager keeps the machine's own for the
-    /// life of the process.
-    /// </summary>
-    internal sealed class FixedSystemInformation : ISystemInformationManager
-    {
-        public MachineInformation Machine;
-
-        public Task<MachineInformation> GetSystemInformationAsync()
+        /// <summary>
+        /// Start, then no saved machine information (Start may save one through the example's
+        /// notifier) and SystemInformationManager's process-wide results cleared, as at a program start.
+        /// </summary>
+        public static ExampleServices StartFresh()
         {
-            return Task.FromResult(Machine);
+            ExampleServices services = Start();
+            ApplicationData.Current.ClearAsync().Wait();
+            ResetSystemInformation();
+            return services;
         }
 
-        public Task<MachineInformation> GetSystemInformationAsync(bool greedy)
+        public static void ResetSystemInformation()
         {
-            return Task.FromResult(Machine);
+            foreach (string name in new[] { "_machineInformation", "_hasAlreadyMadeDriverRequest", "_hasAlreadyGotLocaleInformation" })
+            {
+                typeof(SystemInformationManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
         }
     }
 }

@@ -7,8 +7,8 @@ using System.Threading.Tasks;
 using Common.Controls;
 using Common.Model;
 using Common.Services;
+using Common.Services.ServiceLocator;
 using Common.Services.Settings;
-using Common.Services.SystemInformation;
 using Common.Utilities.Converters;
 using Common.View;
 using Common.View.SettingsCharmViews;
@@ -366,42 +366,57 @@ namespace Common.Tests
         }
 
         [Fact]
-        public async Task DependencyBannerShowsOnlyWhenTheOnlineIndicatorSaysShow()
+        public async Task DependencyNoticeOffersTheInstallOnThinkMachinesWithoutTheDriver()
         {
-            StartHost();
             using (LocalWebServer server = new LocalWebServer())
             {
-                server.UseAsProxy();
                 server.Answer("/metro/subscriptions/dependency.xml", "<dependency>Show</dependency>");
                 OnlineIndicator.SetValue(null, null);
-                Grid banner = Ui.Part<Grid>(new DependencyAvailabilityNotificationView(), "VisibilityContainer");
-                Assert.True(await Until(() => banner.Visibility == Visibility.Visible));
+                // A new start on a machine with these DMI values: the app has read the machine
+                // information before its first page makes the notice.
+                Func<Dictionary<string, string>, Task<DependencyAvailabilityNotificationView>> notice = async dmi =>
+                {
+                    ExampleServices services = TestHost.StartFresh();
+                    server.UseAsProxy();
+                    TestHost.WriteDmiFolder(dmi);
+                    await services.SystemInformation.GetSystemInformationAsync(true);
+                    // Hiding is kept for later instances in a static; start from shown.
+                    typeof(DependencyAvailabilityNotificationViewModel).GetField("_globalIsVisible", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+                    ServiceManager.GetInstance().RegisterInstance<IDependencyAvailabilityNotificationViewModel>(
+                        new DependencyAvailabilityNotificationViewModel(services.SystemInformation, services.Driver));
+                    services.Navigation.NavigateHome();
+                    return Ui.Part<DependencyAvailabilityNotificationView>((FrameworkElement)services.Frame.Content, "DependencyAvailabilityNotification");
+                };
+                try
+                {
+                    DependencyAvailabilityNotificationView view = await notice(new Dictionary<string, string> { { "product_version", "Think Desk 7" } });
+                    Assert.True(await Until(() => Ui.Part<Grid>(view, "VisibilityContainer").Visibility == Visibility.Visible));
+                    Assert.Equal(Visibility.Visible, Ui.Find<StackPanel>(view).Single().Visibility);
+                    TextBlock text = Ui.Find<TextBlock>(view).Single();
+                    Assert.Contains("Install it now", text.Text);
+                    Ui.Click(Ui.Find<Button>(view).Single());
+                    Assert.Equal(new Uri("http://www.vendor-support.example/support/windows8/"), Launcher.LaunchedUris.Last());
+                    Assert.Contains("restart the app", text.Text);
 
-                server.Answer("/metro/subscriptions/dependency.xml", "<dependency>hidden</dependency>");
-                OnlineIndicator.SetValue(null, null);
-                banner = Ui.Part<Grid>(new DependencyAvailabilityNotificationView(), "VisibilityContainer");
-                Assert.True(await Until(() => OnlineIndicator.GetValue(null) != null));
-                Assert.Equal(Visibility.Collapsed, banner.Visibility);
+                    view = await notice(new Dictionary<string, string> { { "product_version", "Idea Slate 3" } });
+                    Assert.Equal(Visibility.Visible, Ui.Part<Grid>(view, "VisibilityContainer").Visibility);
+                    Assert.Equal(Visibility.Collapsed, Ui.Find<StackPanel>(view).Single().Visibility);
+
+                    // The driver's serial number means the component is there.
+                    view = await notice(new Dictionary<string, string> { { "product_version", "Think Desk 7" }, { "product_serial", "EV0ABCDE" } });
+                    Assert.True(await Until(() => Ui.Find<StackPanel>(view).Single().Visibility == Visibility.Collapsed));
+
+                    server.Answer("/metro/subscriptions/dependency.xml", "<dependency>hidden</dependency>");
+                    OnlineIndicator.SetValue(null, null);
+                    Grid banner = Ui.Part<Grid>(new DependencyAvailabilityNotificationView(), "VisibilityContainer");
+                    Assert.True(await Until(() => OnlineIndicator.GetValue(null) != null));
+                    Assert.Equal(Visibility.Collapsed, banner.Visibility);
+                }
+                finally
+                {
+                    TestHost.ResetSystemInformation();
+                }
             }
-        }
-
-        [Fact]
-        public void DependencyNoticeIsForThinkMachinesWithoutTheDriverAndOpensTheInstallPage()
-        {
-            StartHost();
-            // Hiding is kept for later instances in a static; start from shown.
-            typeof(DependencyAvailabilityNotificationViewModel).GetField("_globalIsVisible", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-            DependencyAvailabilityNotificationViewModel think = new DependencyAvailabilityNotificationViewModel(new FixedSystemInformation { Machine = new MachineInformation { Brand = BrandType.Think } }, new DriverMachineInformationAgent());
-            Assert.True(think.IsVisible);
-            Assert.False(new DependencyAvailabilityNotificationViewModel(new FixedSystemInformation { Machine = new MachineInformation { Brand = BrandType.Idea } }, new DriverMachineInformationAgent()).IsVisible);
-
-            Assert.Contains("Install it now", think.NotificationText);
-            think.InstallButtonCommand.Execute(null);
-            Assert.Equal(new Uri("http://www.vendor-support.example/support/windows8/"), Launcher.LaunchedUris.Last());
-            Assert.Contains("restart the app", think.NotificationText);
-
-            TestHost.WriteDmiFolder(new Dictionary<string, string> { { "product_serial", "PF0ABCDE" } });
-            Assert.False(new DependencyAvailabilityNotificationViewModel(new FixedSystemInformation { Machine = new MachineInformation { Brand = BrandType.Think } }, new DriverMachineInformationAgent()).IsVisible);
         }
 
         [Fact]

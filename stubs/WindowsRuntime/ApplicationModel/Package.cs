@@ -41,7 +41,7 @@ namespace Windows.ApplicationModel
             get
             {
                 string name = Environment.GetEnvironmentVariable("WINRT_PACKAGE_FAMILY_NAME");
-                return string.IsNullOrEmpty(name) ? "Common.Example_8wekyb3d8bbwe" : name;
+                return string.IsNullOrEmpty(name) ? "Common.Example_ev7q0042abcde" : name;
             }
         }
     }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Windows.UI.Xaml.Controls.Primitives;
 using Windows.UI.Xaml.Markup;
 using Windows.UI.Xaml.Media;
@@ -159,14 +160,29 @@ namespace Windows.UI.Xaml.Controls.Primitives
 {
     public class ButtonBase : ContentControl
     {
+        public static DependencyProperty CommandProperty { get; } =
+            DependencyProperty.Register("Command", typeof(ICommand), typeof(ButtonBase), null);
+
         public event RoutedEventHandler Click;
 
-        /// <summary>Raises Click (reached through the automation peers).</summary>
+        public ICommand Command
+        {
+            get { return (ICommand)GetValue(CommandProperty); }
+            set { SetValue(CommandProperty, value); }
+        }
+
+        /// <summary>Raises Click, then runs Command if it can execute (reached through the automation peers).</summary>
         internal void RaiseClick()
         {
             if (Click != null)
             {
                 Click(this, new RoutedEventArgs { OriginalSource = this });
+            }
+
+            ICommand command = Command;
+            if (command != null && command.CanExecute(null))
+            {
+                command.Execute(null);
             }
         }
     }
