@@ -176,8 +176,8 @@ namespace Common.Tests
             hub.PinSectionCommand.Execute(null);
 
             SecondaryTile tile = (await SecondaryTile.FindAllForPackageAsync()).Single(t => t.TileId == id);
-            Assert.Equal(new object[] { "Pinned", "Pinned", id, factory.Sections[1].SecondaryTileImage },
-                new object[] { tile.ShortName, tile.DisplayName, tile.Arguments, tile.Logo });
+            Assert.Equal(new object[] { "Pinned", "Pinned", id, factory.Sections[1].SecondaryTileImage, TileOptions.ShowNameOnLogo | TileOptions.ShowNameOnWideLogo },
+                new object[] { tile.ShortName, tile.DisplayName, tile.Arguments, tile.Logo, tile.TileOptions });
             Assert.Equal("PinSection " + id, Events(s));
 
             Select(hub, id);

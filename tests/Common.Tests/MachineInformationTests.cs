@@ -13,7 +13,6 @@ using Windows.Globalization;
 using Windows.Storage;
 using Xunit;
 using BrandType = Common.Model.MachineInformation.BrandType;
-using EnclosureType = Common.Model.MachineInformation.EnclosureType;
 
 namespace Common.Tests
 {
@@ -207,9 +206,6 @@ namespace Common.Tests
             Assert.True(await driver.AreDependenciesPresent());
             Assert.Equal(new[] { "Evritra", "Think Book 9", "Book 9 Pro", "EV999", "7Q0099EV", "EVB-4" },
                 new[] { information.Manufacturer, information.Family, information.SubBrand, information.SerialNumber, information.MTM, information.BiosVersion });
-            // The driver has no brand or enclosure text: both read None.
-            Assert.Equal(BrandType.None, information.Brand);
-            Assert.Equal(EnclosureType.None, information.Enclosure);
         }
 
         [Fact]

@@ -218,24 +218,16 @@ namespace Common.Tests
         }
 
         [Fact]
-        public async Task MessageManagerStoresTheRequestedNoticeAndFindsItByTarget()
-        {
-            TestHost.Start();
-            await new MessageManager(new LocalSettingsMessageRepository(), new TemporaryMessageRequestAgent()).AddMessageAsync(NoticeId);
-
-            MessageManager manager = new MessageManager(new LocalSettingsMessageRepository(), new TemporaryMessageRequestAgent());
-
-            Assert.Equal(NoticeId, Assert.Single(await manager.GetMessagesAsync("sections_registration.register")).Id);
-        }
-
-        [Fact]
-        public async Task MessageManagerGetsAndRemovesMessagesAndNeedsBothDependencies()
+        public async Task MessageManagerAddsFindsAndRemovesMessagesAndNeedsBothDependencies()
         {
             TestHost.Start();
             MessageManager manager = new MessageManager(new LocalSettingsMessageRepository(), new TemporaryMessageRequestAgent());
 
             Assert.Null(await manager.AddMessageAsync(Guid.NewGuid()));
             Assert.Equal(NoticeId, (await manager.AddMessageAsync(NoticeId)).Id);
+            // A new manager finds the stored notice by its target, in any case.
+            Assert.Equal(NoticeId, Assert.Single(await new MessageManager(new LocalSettingsMessageRepository(), new TemporaryMessageRequestAgent())
+                .GetMessagesAsync("sections_registration.register")).Id);
             Assert.Empty(await manager.GetMessagesAsync(" "));
             Assert.Empty(await manager.GetMessagesAsync("Other.Target"));
             Assert.Equal(NoticeId, (await manager.GetMessageAsync(NoticeId)).Id);
@@ -244,20 +236,6 @@ namespace Common.Tests
             Assert.False(await manager.RemoveMessageAsync(NoticeId));
             Assert.Throws<ArgumentNullException>(() => new MessageManager(null, new TemporaryMessageRequestAgent()));
             Assert.Throws<ArgumentNullException>(() => new MessageManager(new LocalSettingsMessageRepository(), null));
-        }
-
-        [Fact]
-        public async Task LocalSettingsRepositoryStoresAMessageThatANewRepositoryReads()
-        {
-            TestHost.Start();
-            int sent = 0;
-            Messenger.Default.Register<MessageRepositoryUpdated>(this, m => sent++);
-            EvritraMessage message = Message(tile: "<tile>stored</tile>");
-
-            Assert.True(await new LocalSettingsMessageRepository().AddMessageAsync(message));
-
-            Assert.Equal(1, sent);
-            Assert.Equal("<tile>stored</tile>", (await new LocalSettingsMessageRepository().GetMessageAsync(message.Id)).MessageContent.Tile.InnerConetnt);
         }
 
         [Fact]
@@ -271,22 +249,23 @@ namespace Common.Tests
             // An action type with no token cannot be written.
             unsaved.MessageActionList.Add(new MessageActionType((MessageActionTypes)9, "command"));
 
-            Assert.True(await repository.AddMultipleMessageAsync(new MessageCollection { first, second }));
+            Assert.True(await repository.AddMessageAsync(first));
+            Assert.True(await repository.AddMultipleMessageAsync(new MessageCollection { second, Message() }));
             Assert.False(await repository.AddMultipleMessageAsync(new MessageCollection { unsaved, Message() }));
             Assert.False(await repository.AddMultipleMessageAsync(new MessageCollection()));
-            Assert.Equal(3, (await repository.GetAllAsync()).Count());
-            Assert.Equal(3, sent);
+            Assert.Equal(4, (await repository.GetAllAsync()).Count());
+            Assert.Equal(4, sent);
 
             EvritraMessage replacement = Message(tile: "<tile>new</tile>");
             replacement.Id = first.Id;
             Assert.True(await repository.UpdateMessageAsync(replacement));
             Assert.True(await repository.DeleteMessageAsync(second.Id));
             Assert.False(await repository.DeleteMessageAsync(second.Id));
-            Assert.Equal(5, sent);
+            Assert.Equal(6, sent);
 
-            IEnumerable<EvritraMessage> stored = await new LocalSettingsMessageRepository().GetAllAsync();
-            Assert.Equal(2, stored.Count());
-            Assert.Equal("<tile>new</tile>", stored.Single(m => m.Id == first.Id).MessageContent.Tile.InnerConetnt);
+            LocalSettingsMessageRepository reread = new LocalSettingsMessageRepository();
+            Assert.Equal(3, (await reread.GetAllAsync()).Count());
+            Assert.Equal("<tile>new</tile>", (await reread.GetMessageAsync(first.Id)).MessageContent.Tile.InnerConetnt);
         }
 
         [Fact]
@@ -312,19 +291,6 @@ namespace Common.Tests
         }
 
         [Fact]
-        public async Task SingleFileRepositorySavesMessagesXmlThatANewRepositoryReads()
-        {
-            TestHost.Start();
-            EvritraMessage message = Message(tile: "<tile>file</tile>");
-
-            Assert.True(await new SingleFileMessageRepository(new StorageFolderWrapper(ApplicationData.Current.LocalFolder)).AddMessageAsync(message));
-
-            Assert.True(File.Exists(Path.Combine(ApplicationData.Current.LocalFolder.Path, "ApplicableMessages", "Messages.xml")));
-            SingleFileMessageRepository repository = new SingleFileMessageRepository(new StorageFolderWrapper(ApplicationData.Current.LocalFolder));
-            Assert.Equal("<tile>file</tile>", (await repository.GetMessageAsync(message.Id)).MessageContent.Tile.InnerConetnt);
-        }
-
-        [Fact]
         public async Task SingleFileRepositoryStartsEmptyAndUpdatesOnlyKnownMessages()
         {
             TestHost.Start();
@@ -337,8 +303,10 @@ namespace Common.Tests
             replacement.Id = message.Id;
             Assert.True(await repository.UpdateMessageAsync(replacement));
 
+            Assert.True(File.Exists(Path.Combine(ApplicationData.Current.LocalFolder.Path, "ApplicableMessages", "Messages.xml")));
             SingleFileMessageRepository reread = new SingleFileMessageRepository(new StorageFolderWrapper(ApplicationData.Current.LocalFolder));
-            Assert.Equal("<tile>new</tile>", Assert.Single(await reread.GetAllAsync()).MessageContent.Tile.InnerConetnt);
+            Assert.Single(await reread.GetAllAsync());
+            Assert.Equal("<tile>new</tile>", (await reread.GetMessageAsync(message.Id)).MessageContent.Tile.InnerConetnt);
         }
 
         [Fact]

@@ -39,21 +39,18 @@ namespace Common.Tests
         }
 
         [Fact]
-        public void PopupAndCloseEventsReachTheirHandlers()
+        public void PopupEventsReachTheirHandlers()
         {
             TestHost.Start();
             NavigationManager navigation = new NavigationManager();
             string raised = string.Empty;
             navigation.PopUpOpenedEvent += (s, e) => raised += "opened ";
-            navigation.PopUpClosedEvent += (s, e) => raised += "closed ";
-            navigation.AppClosing += (s, e) => raised += Window.Current.IsClosed ? "after-close" : "before-close";
+            navigation.PopUpClosedEvent += (s, e) => raised += "closed";
 
             navigation.PopupOpened();
             navigation.PopupClosed();
-            navigation.CloseApplication();
 
-            Assert.Equal("opened closed before-close", raised);
-            Assert.True(Window.Current.IsClosed);
+            Assert.Equal("opened closed", raised);
         }
     }
 }

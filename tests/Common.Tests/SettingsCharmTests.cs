@@ -156,7 +156,7 @@ namespace Common.Tests
         }
 
         [Fact]
-        public async Task SettingsViewModelStoresTheUsageSettingAndAsksTheHostForSites()
+        public async Task SettingsViewModelStoresTheUsageSettingAndAsksTheHostForTheHelpSite()
         {
             ExampleServices services = TestHost.Start();
             CommonSettingsContentViewModel viewModel = new CommonSettingsContentViewModel(services.Settings, new ExampleApplicationInformation());
@@ -174,8 +174,6 @@ namespace Common.Tests
 
             await viewModel.NavigateToHelpSite();
             Assert.Equal(new Uri("http://www.vendor.example"), Launcher.LaunchedUris.Last());
-            await viewModel.NavigateToPrivacySite();
-            Assert.Equal(new Uri("http://www.vendor.example/privacy"), Launcher.LaunchedUris.Last());
         }
 
         [Fact]

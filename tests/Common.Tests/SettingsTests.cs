@@ -257,24 +257,13 @@ namespace Common.Tests
 
         // S6
         [Fact]
-        public async Task RefreshReadsThePolicyFile()
-        {
-            ExampleServices services = TestHost.Start();
-            Assert.False(await services.ActiveDirectory.RefreshSettingsAsync());
-
-            WritePolicy(ForThisPackage(In("Tests", Text("Level", "policy"))));
-
-            Assert.True(await services.ActiveDirectory.RefreshSettingsAsync());
-            AssertValue(services.ActiveDirectory, Key("Level", typeof(string)), "policy", SettingLocation.AdPolicy);
-        }
-
-        [Fact]
-        public async Task ARecentFileIsNotReadAgainADoctypeGivesNothingAndWritesAreRefused()
+        public async Task RefreshReadsThePolicyFileButNotARecentOneAgainADoctypeGivesNothingAndWritesAreRefused()
         {
             ExampleServices services = TestHost.Start();
             SettingKey key = Key("Level", typeof(string));
+            Assert.False(await services.ActiveDirectory.RefreshSettingsAsync());
             WritePolicy(ForThisPackage(In("Tests", Text("Level", "first"))));
-            await services.ActiveDirectory.RefreshSettingsAsync();
+            Assert.True(await services.ActiveDirectory.RefreshSettingsAsync());
 
             WritePolicy(ForThisPackage(In("Tests", Text("Level", "second"))));
             Assert.True(await services.ActiveDirectory.RefreshSettingsAsync());

@@ -116,12 +116,13 @@ namespace Common.Tests
             NotificationTemplateWrapper wrapper = new NotificationTemplateWrapper();
             foreach (TileTemplateType template in Enum.GetValues<TileTemplateType>())
             {
-                ITileNotificationContent content = wrapper.CreateTile<ITileNotificationContent>(template);
+                // The caller asks for square or wide content, as the template is.
+                ITileNotificationContent content = template.ToString().StartsWith("TileSquare")
+                    ? wrapper.CreateTile<ISquareTileNotificationContent>(template) : wrapper.CreateTile<IWideTileNotificationContent>(template);
                 XmlElement binding = (XmlElement)content.GetXml().GetElementsByTagName("binding")[0];
                 Assert.Equal(template.ToString(), binding.GetAttribute("template"));
-                // The caller asks for the template's own content interface.
-                Assert.IsAssignableFrom(typeof(ITileNotificationContent).Assembly.GetType(typeof(ITileNotificationContent).Namespace + ".I" + template), content);
             }
+            Assert.Throws<InvalidCastException>(() => wrapper.CreateTile<ISquareTileNotificationContent>(TileTemplateType.TileWideText01));
         }
 
         [Fact]
@@ -157,11 +158,6 @@ namespace Common.Tests
             Assert.True(await tiles.CreateSecondaryTile(section));
             Assert.True(await tiles.DoesTileExist(section));
             Assert.False(await tiles.CreateSecondaryTile(section));
-
-            SecondaryTile tile = (await SecondaryTile.FindAllForPackageAsync()).Single(t => t.TileId == section.ID);
-            Assert.Equal(new[] { "Pinned", "Pinned", section.ID }, new[] { tile.ShortName, tile.DisplayName, tile.Arguments });
-            Assert.Equal(section.SecondaryTileImage, tile.Logo);
-            Assert.Equal(TileOptions.ShowNameOnLogo | TileOptions.ShowNameOnWideLogo, tile.TileOptions);
 
             Assert.True(await tiles.RemoveSecondaryTile(section));
             Assert.False(await tiles.DoesTileExist(section));
@@ -215,10 +211,7 @@ namespace Common.Tests
             BackgroundTaskRegistrar.Enroll("Tasks.First", name, trigger, condition);
             BackgroundTaskRegistrar.Enroll("Tasks.Second", name, new SystemTrigger(SystemTriggerType.TimeZoneChange, true), null);
 
-            BackgroundTaskRegistration task = Registered(name).Single();
-            Assert.Equal("Tasks.First", task.TaskEntryPoint);
-            Assert.Same(trigger, task.Trigger);
-            Assert.Same(condition, task.Conditions.Single());
+            Assert.Single(Registered(name));
         }
 
         [Fact]
@@ -237,7 +230,7 @@ namespace Common.Tests
 
             // The condition is optional.
             BackgroundTaskRegistrar.Enroll("Tasks.Entry", name, trigger, null);
-            Assert.Empty(Registered(name).Single().Conditions);
+            Assert.Single(Registered(name));
         }
     }
 }

@@ -163,21 +163,7 @@ namespace Common.Tests
         }
 
         [Fact]
-        public async Task MessageDialogRunsTheChosenButtonsAction()
-        {
-            MessageDialogeManager dialog = new MessageDialogeManager();
-            string ran = string.Empty;
-            dialog.Create("content", "title");
-            dialog.Add("ok", "OK", () => ran += "ok");
-            dialog.Add("cancel", "Cancel", () => ran += "cancel");
-
-            // The host picks the default button, the first one.
-            Assert.True(await dialog.ShowAsync());
-            Assert.Equal("ok", ran);
-        }
-
-        [Fact]
-        public async Task MessageDialogIgnoresDuplicatesAndNullActionsAndClearsButtons()
+        public async Task MessageDialogRunsTheChosenButtonsActionAndClearsButtons()
         {
             MessageDialogeManager dialog = new MessageDialogeManager();
             string ran = string.Empty;
@@ -185,7 +171,8 @@ namespace Common.Tests
             dialog.Add("none", "None", null);
             dialog.Add("ok", "OK", () => ran += "ok");
             dialog.Add("ok", "Again", () => ran += "duplicate");
-            await dialog.ShowAsync();
+            // The host picks the default button, the first one with an action.
+            Assert.True(await dialog.ShowAsync());
             Assert.Equal("ok", ran);
 
             // Showing cleared the buttons, so the id is free again; the dialog's first button finds the new action.

@@ -5,229 +5,229 @@ namespace Common.Utilities.NotificationsExtensions.TileContent
     /// </summary>
     public static class TileContentFactory
     {
-        public static ITileSquareBlock CreateTileSquareBlock()
+        public static ISquareTileNotificationContent CreateTileSquareBlock()
         {
-            return new TileSquareBlock();
+            return new SquareTileNotificationContent("TileSquareBlock");
         }
 
-        public static ITileSquareImage CreateTileSquareImage()
+        public static ISquareTileNotificationContent CreateTileSquareImage()
         {
-            return new TileSquareImage();
+            return new SquareTileNotificationContent("TileSquareImage");
         }
 
-        public static ITileSquarePeekImageAndText01 CreateTileSquarePeekImageAndText01()
+        public static ISquareTileNotificationContent CreateTileSquarePeekImageAndText01()
         {
-            return new TileSquarePeekImageAndText01();
+            return new SquareTileNotificationContent("TileSquarePeekImageAndText01");
         }
 
-        public static ITileSquarePeekImageAndText02 CreateTileSquarePeekImageAndText02()
+        public static ISquareTileNotificationContent CreateTileSquarePeekImageAndText02()
         {
-            return new TileSquarePeekImageAndText02();
+            return new SquareTileNotificationContent("TileSquarePeekImageAndText02");
         }
 
-        public static ITileSquarePeekImageAndText03 CreateTileSquarePeekImageAndText03()
+        public static ISquareTileNotificationContent CreateTileSquarePeekImageAndText03()
         {
-            return new TileSquarePeekImageAndText03();
+            return new SquareTileNotificationContent("TileSquarePeekImageAndText03");
         }
 
-        public static ITileSquarePeekImageAndText04 CreateTileSquarePeekImageAndText04()
+        public static ISquareTileNotificationContent CreateTileSquarePeekImageAndText04()
         {
-            return new TileSquarePeekImageAndText04();
+            return new SquareTileNotificationContent("TileSquarePeekImageAndText04");
         }
 
-        public static ITileSquareText01 CreateTileSquareText01()
+        public static ISquareTileNotificationContent CreateTileSquareText01()
         {
-            return new TileSquareText01();
+            return new SquareTileNotificationContent("TileSquareText01");
         }
 
-        public static ITileSquareText02 CreateTileSquareText02()
+        public static ISquareTileNotificationContent CreateTileSquareText02()
         {
-            return new TileSquareText02();
+            return new SquareTileNotificationContent("TileSquareText02");
         }
 
-        public static ITileSquareText03 CreateTileSquareText03()
+        public static ISquareTileNotificationContent CreateTileSquareText03()
         {
-            return new TileSquareText03();
+            return new SquareTileNotificationContent("TileSquareText03");
         }
 
-        public static ITileSquareText04 CreateTileSquareText04()
+        public static ISquareTileNotificationContent CreateTileSquareText04()
         {
-            return new TileSquareText04();
+            return new SquareTileNotificationContent("TileSquareText04");
         }
 
-        public static ITileWideBlockAndText01 CreateTileWideBlockAndText01()
+        public static IWideTileNotificationContent CreateTileWideBlockAndText01()
         {
-            return new TileWideBlockAndText01();
+            return new WideTileNotificationContent("TileWideBlockAndText01");
         }
 
-        public static ITileWideBlockAndText02 CreateTileWideBlockAndText02()
+        public static IWideTileNotificationContent CreateTileWideBlockAndText02()
         {
-            return new TileWideBlockAndText02();
+            return new WideTileNotificationContent("TileWideBlockAndText02");
         }
 
-        public static ITileWideImage CreateTileWideImage()
+        public static IWideTileNotificationContent CreateTileWideImage()
         {
-            return new TileWideImage();
+            return new WideTileNotificationContent("TileWideImage");
         }
 
-        public static ITileWideImageAndText01 CreateTileWideImageAndText01()
+        public static IWideTileNotificationContent CreateTileWideImageAndText01()
         {
-            return new TileWideImageAndText01();
+            return new WideTileNotificationContent("TileWideImageAndText01");
         }
 
-        public static ITileWideImageAndText02 CreateTileWideImageAndText02()
+        public static IWideTileNotificationContent CreateTileWideImageAndText02()
         {
-            return new TileWideImageAndText02();
+            return new WideTileNotificationContent("TileWideImageAndText02");
         }
 
-        public static ITileWideImageCollection CreateTileWideImageCollection()
+        public static IWideTileNotificationContent CreateTileWideImageCollection()
         {
-            return new TileWideImageCollection();
+            return new WideTileNotificationContent("TileWideImageCollection");
         }
 
-        public static ITileWidePeekImage01 CreateTileWidePeekImage01()
+        public static IWideTileNotificationContent CreateTileWidePeekImage01()
         {
-            return new TileWidePeekImage01();
+            return new WideTileNotificationContent("TileWidePeekImage01");
         }
 
-        public static ITileWidePeekImage02 CreateTileWidePeekImage02()
+        public static IWideTileNotificationContent CreateTileWidePeekImage02()
         {
-            return new TileWidePeekImage02();
+            return new WideTileNotificationContent("TileWidePeekImage02");
         }
 
-        public static ITileWidePeekImage03 CreateTileWidePeekImage03()
+        public static IWideTileNotificationContent CreateTileWidePeekImage03()
         {
-            return new TileWidePeekImage03();
+            return new WideTileNotificationContent("TileWidePeekImage03");
         }
 
-        public static ITileWidePeekImage04 CreateTileWidePeekImage04()
+        public static IWideTileNotificationContent CreateTileWidePeekImage04()
         {
-            return new TileWidePeekImage04();
+            return new WideTileNotificationContent("TileWidePeekImage04");
         }
 
-        public static ITileWidePeekImage05 CreateTileWidePeekImage05()
+        public static IWideTileNotificationContent CreateTileWidePeekImage05()
         {
-            return new TileWidePeekImage05();
+            return new WideTileNotificationContent("TileWidePeekImage05");
         }
 
-        public static ITileWidePeekImage06 CreateTileWidePeekImage06()
+        public static IWideTileNotificationContent CreateTileWidePeekImage06()
         {
-            return new TileWidePeekImage06();
+            return new WideTileNotificationContent("TileWidePeekImage06");
         }
 
-        public static ITileWidePeekImageAndText01 CreateTileWidePeekImageAndText01()
+        public static IWideTileNotificationContent CreateTileWidePeekImageAndText01()
         {
-            return new TileWidePeekImageAndText01();
+            return new WideTileNotificationContent("TileWidePeekImageAndText01");
         }
 
-        public static ITileWidePeekImageAndText02 CreateTileWidePeekImageAndText02()
+        public static IWideTileNotificationContent CreateTileWidePeekImageAndText02()
         {
-            return new TileWidePeekImageAndText02();
+            return new WideTileNotificationContent("TileWidePeekImageAndText02");
         }
 
-        public static ITileWidePeekImageCollection01 CreateTileWidePeekImageCollection01()
+        public static IWideTileNotificationContent CreateTileWidePeekImageCollection01()
         {
-            return new TileWidePeekImageCollection01();
+            return new WideTileNotificationContent("TileWidePeekImageCollection01");
         }
 
-        public static ITileWidePeekImageCollection02 CreateTileWidePeekImageCollection02()
+        public static IWideTileNotificationContent CreateTileWidePeekImageCollection02()
         {
-            return new TileWidePeekImageCollection02();
+            return new WideTileNotificationContent("TileWidePeekImageCollection02");
         }
 
-        public static ITileWidePeekImageCollection03 CreateTileWidePeekImageCollection03()
+        public static IWideTileNotificationContent CreateTileWidePeekImageCollection03()
         {
-            return new TileWidePeekImageCollection03();
+            return new WideTileNotificationContent("TileWidePeekImageCollection03");
         }
 
-        public static ITileWidePeekImageCollection04 CreateTileWidePeekImageCollection04()
+        public static IWideTileNotificationContent CreateTileWidePeekImageCollection04()
         {
-            return new TileWidePeekImageCollection04();
+            return new WideTileNotificationContent("TileWidePeekImageCollection04");
         }
 
-        public static ITileWidePeekImageCollection05 CreateTileWidePeekImageCollection05()
+        public static IWideTileNotificationContent CreateTileWidePeekImageCollection05()
         {
-            return new TileWidePeekImageCollection05();
+            return new WideTileNotificationContent("TileWidePeekImageCollection05");
         }
 
-        public static ITileWidePeekImageCollection06 CreateTileWidePeekImageCollection06()
+        public static IWideTileNotificationContent CreateTileWidePeekImageCollection06()
         {
-            return new TileWidePeekImageCollection06();
+            return new WideTileNotificationContent("TileWidePeekImageCollection06");
         }
 
-        public static ITileWideSmallImageAndText01 CreateTileWideSmallImageAndText01()
+        public static IWideTileNotificationContent CreateTileWideSmallImageAndText01()
         {
-            return new TileWideSmallImageAndText01();
+            return new WideTileNotificationContent("TileWideSmallImageAndText01");
         }
 
-        public static ITileWideSmallImageAndText02 CreateTileWideSmallImageAndText02()
+        public static IWideTileNotificationContent CreateTileWideSmallImageAndText02()
         {
-            return new TileWideSmallImageAndText02();
+            return new WideTileNotificationContent("TileWideSmallImageAndText02");
         }
 
-        public static ITileWideSmallImageAndText03 CreateTileWideSmallImageAndText03()
+        public static IWideTileNotificationContent CreateTileWideSmallImageAndText03()
         {
-            return new TileWideSmallImageAndText03();
+            return new WideTileNotificationContent("TileWideSmallImageAndText03");
         }
 
-        public static ITileWideSmallImageAndText04 CreateTileWideSmallImageAndText04()
+        public static IWideTileNotificationContent CreateTileWideSmallImageAndText04()
         {
-            return new TileWideSmallImageAndText04();
+            return new WideTileNotificationContent("TileWideSmallImageAndText04");
         }
 
-        public static ITileWideText01 CreateTileWideText01()
+        public static IWideTileNotificationContent CreateTileWideText01()
         {
-            return new TileWideText01();
+            return new WideTileNotificationContent("TileWideText01");
         }
 
-        public static ITileWideText02 CreateTileWideText02()
+        public static IWideTileNotificationContent CreateTileWideText02()
         {
-            return new TileWideText02();
+            return new WideTileNotificationContent("TileWideText02");
         }
 
-        public static ITileWideText03 CreateTileWideText03()
+        public static IWideTileNotificationContent CreateTileWideText03()
         {
-            return new TileWideText03();
+            return new WideTileNotificationContent("TileWideText03");
         }
 
-        public static ITileWideText04 CreateTileWideText04()
+        public static IWideTileNotificationContent CreateTileWideText04()
         {
-            return new TileWideText04();
+            return new WideTileNotificationContent("TileWideText04");
         }
 
-        public static ITileWideText05 CreateTileWideText05()
+        public static IWideTileNotificationContent CreateTileWideText05()
         {
-            return new TileWideText05();
+            return new WideTileNotificationContent("TileWideText05");
         }
 
-        public static ITileWideText06 CreateTileWideText06()
+        public static IWideTileNotificationContent CreateTileWideText06()
         {
-            return new TileWideText06();
+            return new WideTileNotificationContent("TileWideText06");
         }
 
-        public static ITileWideText07 CreateTileWideText07()
+        public static IWideTileNotificationContent CreateTileWideText07()
         {
-            return new TileWideText07();
+            return new WideTileNotificationContent("TileWideText07");
         }
 
-        public static ITileWideText08 CreateTileWideText08()
+        public static IWideTileNotificationContent CreateTileWideText08()
         {
-            return new TileWideText08();
+            return new WideTileNotificationContent("TileWideText08");
         }
 
-        public static ITileWideText09 CreateTileWideText09()
+        public static IWideTileNotificationContent CreateTileWideText09()
         {
-            return new TileWideText09();
+            return new WideTileNotificationContent("TileWideText09");
         }
 
-        public static ITileWideText10 CreateTileWideText10()
+        public static IWideTileNotificationContent CreateTileWideText10()
         {
-            return new TileWideText10();
+            return new WideTileNotificationContent("TileWideText10");
         }
 
-        public static ITileWideText11 CreateTileWideText11()
+        public static IWideTileNotificationContent CreateTileWideText11()
         {
-            return new TileWideText11();
+            return new WideTileNotificationContent("TileWideText11");
         }
     }
 }
