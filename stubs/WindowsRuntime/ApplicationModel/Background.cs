@@ -14,43 +14,31 @@ namespace Windows.ApplicationModel.Background
 
     public enum SystemTriggerType
     {
-        Invalid,
         InternetAvailable,
         TimeZoneChange
     }
 
     public enum SystemConditionType
     {
-        Invalid,
-        InternetAvailable,
-        InternetNotAvailable
+        InternetAvailable
     }
 
     public sealed class SystemTrigger : IBackgroundTrigger
     {
         public SystemTrigger(SystemTriggerType triggerType, bool oneShot)
         {
-            TriggerType = triggerType;
-            OneShot = oneShot;
         }
-
-        public SystemTriggerType TriggerType { get; private set; }
-        public bool OneShot { get; private set; }
     }
 
     public sealed class SystemCondition : IBackgroundCondition
     {
         public SystemCondition(SystemConditionType conditionType)
         {
-            ConditionType = conditionType;
         }
-
-        public SystemConditionType ConditionType { get; private set; }
     }
 
     public interface IBackgroundTaskRegistration
     {
-        Guid TaskId { get; }
         string Name { get; }
         void Unregister(bool cancelTask);
     }

@@ -10,7 +10,7 @@ namespace Windows.Data.Xml.Dom
 {
     public interface IXmlNodeSerializer
     {
-        string InnerText { get; set; }
+        string InnerText { get; }
         string GetXml();
     }
 
@@ -23,11 +23,6 @@ namespace Windows.Data.Xml.Dom
     {
         private readonly Sx.XmlDocument _document = new Sx.XmlDocument();
 
-        public XmlElement DocumentElement
-        {
-            get { return (XmlElement)OtherXmlNode.Wrap(_document.DocumentElement); }
-        }
-
         public XmlNamedNodeMap Attributes
         {
             get { return null; }
@@ -36,7 +31,6 @@ namespace Windows.Data.Xml.Dom
         public string InnerText
         {
             get { return _document.InnerText; }
-            set { _document.InnerText = value; }
         }
 
         public static Task<XmlDocument> LoadFromFileAsync(IStorageFile file)
@@ -86,7 +80,6 @@ namespace Windows.Data.Xml.Dom
         public string InnerText
         {
             get { return _element.InnerText; }
-            set { _element.InnerText = value; }
         }
 
         /// <summary>Empty when the attribute is missing.</summary>
@@ -144,7 +137,6 @@ namespace Windows.Data.Xml.Dom
         public string InnerText
         {
             get { return _node.InnerText; }
-            set { _node.InnerText = value; }
         }
 
         public string GetXml()

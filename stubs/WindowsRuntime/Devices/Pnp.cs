@@ -10,11 +10,7 @@ namespace Windows.Devices.Enumeration.Pnp
 {
     public enum PnpObjectType
     {
-        Unknown,
-        DeviceInterface,
-        DeviceContainer,
-        Device,
-        DeviceInterfaceClass
+        DeviceContainer
     }
 
     public sealed class PnpObject

@@ -62,11 +62,6 @@ namespace Windows.Foundation
         {
             return !size1.Equals(size2);
         }
-
-        public override string ToString()
-        {
-            return Width + "," + Height;
-        }
     }
 
     public struct Rect
@@ -102,11 +97,6 @@ namespace Windows.Foundation
         public double Bottom
         {
             get { return Y + Height; }
-        }
-
-        public override string ToString()
-        {
-            return X + "," + Y + "," + Width + "," + Height;
         }
     }
 }

@@ -5,9 +5,6 @@ namespace Windows.Networking.Connectivity
 {
     public enum NetworkConnectivityLevel
     {
-        None,
-        LocalAccess,
-        ConstrainedInternetAccess,
         InternetAccess
     }
 

@@ -8,7 +8,6 @@ namespace Windows.UI.Popups
 
     public interface IUICommand
     {
-        string Label { get; set; }
         UICommandInvokedHandler Invoked { get; set; }
         object Id { get; set; }
     }
@@ -17,12 +16,10 @@ namespace Windows.UI.Popups
     {
         public UICommand(string label, UICommandInvokedHandler action, object commandId)
         {
-            Label = label;
             Invoked = action;
             Id = commandId;
         }
 
-        public string Label { get; set; }
         public UICommandInvokedHandler Invoked { get; set; }
         public object Id { get; set; }
     }
@@ -33,12 +30,8 @@ namespace Windows.UI.Popups
 
         public MessageDialog(string content, string title)
         {
-            Content = content;
-            Title = title;
         }
 
-        public string Content { get; set; }
-        public string Title { get; set; }
         public uint DefaultCommandIndex { get; set; }
         public uint CancelCommandIndex { get; set; }
 

@@ -10,12 +10,9 @@ namespace Windows.Security.Cryptography.Core
     /// <summary>Only "AES_CBC_PKCS7", the algorithm the library opens.</summary>
     public sealed class SymmetricKeyAlgorithmProvider
     {
-        private SymmetricKeyAlgorithmProvider(string algorithmName)
+        private SymmetricKeyAlgorithmProvider()
         {
-            AlgorithmName = algorithmName;
         }
-
-        public string AlgorithmName { get; private set; }
 
         public uint BlockLength
         {
@@ -28,7 +25,7 @@ namespace Windows.Security.Cryptography.Core
             {
                 throw new NotSupportedException("The stand-in has only AES_CBC_PKCS7.");
             }
-            return new SymmetricKeyAlgorithmProvider(algorithm);
+            return new SymmetricKeyAlgorithmProvider();
         }
 
         public CryptographicKey CreateSymmetricKey(IBuffer keyMaterial)

@@ -8,7 +8,6 @@ namespace Windows.UI.StartScreen
     [Flags]
     public enum TileOptions
     {
-        None = 0,
         ShowNameOnLogo = 1,
         ShowNameOnWideLogo = 2
     }

@@ -16,7 +16,7 @@ namespace Windows.Storage
     public sealed class ApplicationData
     {
         private static readonly ApplicationData s_current = new ApplicationData();
-        private readonly ApplicationDataContainer _localSettings = new ApplicationDataContainer(string.Empty);
+        private readonly ApplicationDataContainer _localSettings = new ApplicationDataContainer();
 
         private ApplicationData()
         {
@@ -74,12 +74,9 @@ namespace Windows.Storage
         private readonly PropertySet _values = new PropertySet();
         private readonly Dictionary<string, ApplicationDataContainer> _containers = new Dictionary<string, ApplicationDataContainer>();
 
-        internal ApplicationDataContainer(string name)
+        internal ApplicationDataContainer()
         {
-            Name = name;
         }
-
-        public string Name { get; private set; }
 
         public IPropertySet Values
         {
@@ -100,7 +97,7 @@ namespace Windows.Storage
                 {
                     throw new KeyNotFoundException("Element not found.");
                 }
-                container = new ApplicationDataContainer(name);
+                container = new ApplicationDataContainer();
                 _containers.Add(name, container);
             }
             return container;

@@ -11,9 +11,7 @@ namespace Windows.Storage
 {
     public enum CreationCollisionOption
     {
-        GenerateUniqueName = 0,
         ReplaceExisting = 1,
-        FailIfExists = 2,
         OpenIfExists = 3
     }
 
@@ -25,7 +23,6 @@ namespace Windows.Storage
 
     public enum StorageDeleteOption
     {
-        Default = 0,
         PermanentDelete = 1
     }
 
@@ -128,9 +125,8 @@ namespace Windows.Storage
         public Task<StorageFile> CreateFileAsync(string desiredName, CreationCollisionOption options)
         {
             string path = PathOf(desiredName);
-            if (File.Exists(path) && options != CreationCollisionOption.OpenIfExists)
+            if (File.Exists(path) && options == CreationCollisionOption.ReplaceExisting)
             {
-                path = Collide(path, options, File.Exists);
                 File.Delete(path);
             }
             Directory.CreateDirectory(IOPath.GetDirectoryName(path));
@@ -144,13 +140,9 @@ namespace Windows.Storage
         public Task<StorageFolder> CreateFolderAsync(string desiredName, CreationCollisionOption options)
         {
             string path = PathOf(desiredName);
-            if (Directory.Exists(path) && options != CreationCollisionOption.OpenIfExists)
+            if (Directory.Exists(path) && options == CreationCollisionOption.ReplaceExisting)
             {
-                path = Collide(path, options, Directory.Exists);
-                if (Directory.Exists(path))
-                {
-                    Directory.Delete(path, true);
-                }
+                Directory.Delete(path, true);
             }
             Directory.CreateDirectory(path);
             return Task.FromResult(new StorageFolder(path));
@@ -203,26 +195,6 @@ namespace Windows.Storage
         private string PathOf(string name)
         {
             return IOPath.Combine(Path, name.Replace('\\', IOPath.DirectorySeparatorChar));
-        }
-
-        /// <summary>The path to use when the name is taken: itself (to replace) or "name (2).ext".</summary>
-        private static string Collide(string path, CreationCollisionOption options, Func<string, bool> exists)
-        {
-            if (options == CreationCollisionOption.FailIfExists)
-            {
-                throw new IOException("Cannot create a file when that file already exists.");
-            }
-            if (options == CreationCollisionOption.ReplaceExisting)
-            {
-                return path;
-            }
-            string stem = IOPath.Combine(IOPath.GetDirectoryName(path), IOPath.GetFileNameWithoutExtension(path));
-            string candidate = path;
-            for (int n = 2; exists(candidate); n++)
-            {
-                candidate = stem + " (" + n + ")" + IOPath.GetExtension(path);
-            }
-            return candidate;
         }
     }
 }

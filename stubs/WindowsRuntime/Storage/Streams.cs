@@ -9,8 +9,7 @@ namespace Windows.Storage.Streams
 {
     public interface IBuffer
     {
-        uint Capacity { get; }
-        uint Length { get; set; }
+        uint Length { get; }
     }
 
     /// <summary>A buffer over a byte array.</summary>
@@ -29,12 +28,7 @@ namespace Windows.Storage.Streams
             Length = (uint)bytes.Length;
         }
 
-        public uint Capacity
-        {
-            get { return (uint)_bytes.Length; }
-        }
-
-        public uint Length { get; set; }
+        public uint Length { get; private set; }
 
         internal static byte[] ToArray(IBuffer buffer)
         {
@@ -44,9 +38,7 @@ namespace Windows.Storage.Streams
 
     public enum InputStreamOptions
     {
-        None = 0,
-        Partial = 1,
-        ReadAhead = 2
+        None = 0
     }
 
     public interface IInputStream : IDisposable
@@ -62,7 +54,7 @@ namespace Windows.Storage.Streams
 
     public interface IRandomAccessStream : IInputStream, IOutputStream
     {
-        ulong Size { get; set; }
+        ulong Size { get; }
         IOutputStream GetOutputStreamAt(ulong position);
     }
 
@@ -87,14 +79,6 @@ namespace Windows.Storage.Streams
         public ulong Size
         {
             get { return (ulong)new FileInfo(_path).Length; }
-            set
-            {
-                CheckWrite();
-                using (var stream = new FileStream(_path, FileMode.Open, FileAccess.Write, Share))
-                {
-                    stream.SetLength((long)value);
-                }
-            }
         }
 
         public IOutputStream GetOutputStreamAt(ulong position)

@@ -29,21 +29,6 @@ namespace Windows.UI
         {
             return HashCode.Combine(A, R, G, B);
         }
-
-        public static bool operator ==(Color color1, Color color2)
-        {
-            return color1.Equals(color2);
-        }
-
-        public static bool operator !=(Color color1, Color color2)
-        {
-            return !color1.Equals(color2);
-        }
-
-        public override string ToString()
-        {
-            return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", A, R, G, B);
-        }
     }
 
     public static class Colors

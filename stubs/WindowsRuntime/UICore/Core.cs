@@ -1,6 +1,4 @@
 // Stand-in for the Windows Runtime: Windows.UI.Core (the core window's pointer cursor and window size events).
-using Windows.Foundation;
-
 namespace Windows.UI.Core
 {
     public enum CoreCursorType
@@ -14,12 +12,9 @@ namespace Windows.UI.Core
         public CoreCursor(CoreCursorType type, uint id)
         {
             Type = type;
-            Id = id;
         }
 
         public CoreCursorType Type { get; private set; }
-
-        public uint Id { get; private set; }
     }
 
     public sealed class CoreWindow
@@ -33,11 +28,8 @@ namespace Windows.UI.Core
 
     public sealed class WindowSizeChangedEventArgs
     {
-        internal WindowSizeChangedEventArgs(Size size)
+        internal WindowSizeChangedEventArgs()
         {
-            Size = size;
         }
-
-        public Size Size { get; private set; }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Windows Runtime: Windows.UI.Xaml application, window, resource dictionaries and styles (host state kept in the process).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Windows.Foundation;
@@ -79,7 +78,7 @@ namespace Windows.UI.Xaml
             Bounds = new Rect(0, 0, width, height);
             if (SizeChanged != null)
             {
-                SizeChanged(this, new WindowSizeChangedEventArgs(new Size(width, height)));
+                SizeChanged(this, new WindowSizeChangedEventArgs());
             }
         }
     }
@@ -88,7 +87,7 @@ namespace Windows.UI.Xaml
     /// Own entries, then the merged dictionaries from the last merged to the first. Setting Source
     /// loads the dictionary from its XAML file.
     /// </summary>
-    public class ResourceDictionary : DependencyObject, IDictionary<object, object>
+    public class ResourceDictionary : DependencyObject
     {
         private readonly Dictionary<object, object> entries = new Dictionary<object, object>();
         private Uri source;
@@ -125,26 +124,6 @@ namespace Windows.UI.Xaml
             set { entries[key] = value; }
         }
 
-        public ICollection<object> Keys
-        {
-            get { return entries.Keys; }
-        }
-
-        public ICollection<object> Values
-        {
-            get { return entries.Values; }
-        }
-
-        public int Count
-        {
-            get { return entries.Count; }
-        }
-
-        public bool IsReadOnly
-        {
-            get { return false; }
-        }
-
         public bool TryGetValue(object key, out object value)
         {
             if (entries.TryGetValue(key, out value))
@@ -162,57 +141,6 @@ namespace Windows.UI.Xaml
 
             return false;
         }
-
-        public bool ContainsKey(object key)
-        {
-            object value;
-            return TryGetValue(key, out value);
-        }
-
-        public void Add(object key, object value)
-        {
-            entries.Add(key, value);
-        }
-
-        public bool Remove(object key)
-        {
-            return entries.Remove(key);
-        }
-
-        public void Add(KeyValuePair<object, object> item)
-        {
-            entries.Add(item.Key, item.Value);
-        }
-
-        public bool Contains(KeyValuePair<object, object> item)
-        {
-            return ((ICollection<KeyValuePair<object, object>>)entries).Contains(item);
-        }
-
-        public bool Remove(KeyValuePair<object, object> item)
-        {
-            return ((ICollection<KeyValuePair<object, object>>)entries).Remove(item);
-        }
-
-        public void CopyTo(KeyValuePair<object, object>[] array, int arrayIndex)
-        {
-            ((ICollection<KeyValuePair<object, object>>)entries).CopyTo(array, arrayIndex);
-        }
-
-        public void Clear()
-        {
-            entries.Clear();
-        }
-
-        public IEnumerator<KeyValuePair<object, object>> GetEnumerator()
-        {
-            return entries.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return entries.GetEnumerator();
-        }
     }
 
     /// <summary>Kept for lookup only: its setters are not applied.</summary>
@@ -226,8 +154,6 @@ namespace Windows.UI.Xaml
 
         public Type TargetType { get; set; }
 
-        public Style BasedOn { get; set; }
-
         public SetterBaseCollection Setters { get; private set; }
     }
 
@@ -237,16 +163,6 @@ namespace Windows.UI.Xaml
 
     public sealed class Setter : SetterBase
     {
-        public Setter()
-        {
-        }
-
-        public Setter(DependencyProperty targetProperty, object value)
-        {
-            Property = targetProperty;
-            Value = value;
-        }
-
         public DependencyProperty Property { get; set; }
 
         public object Value { get; set; }

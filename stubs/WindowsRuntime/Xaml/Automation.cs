@@ -12,11 +12,6 @@ namespace Windows.UI.Xaml.Automation
         {
             return (string)element.GetValue(NameProperty);
         }
-
-        public static void SetName(DependencyObject element, string value)
-        {
-            element.SetValue(NameProperty, value);
-        }
     }
 }
 

@@ -46,8 +46,6 @@ namespace Windows.UI.Xaml.Data
         public object Source { get; set; }
         public string ElementName { get; set; }
         public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
-        public string ConverterLanguage { get; set; }
         public BindingMode Mode { get; set; }
     }
 
@@ -150,7 +148,7 @@ namespace Windows.UI.Xaml.Data
             {
                 if (binding.Converter != null)
                 {
-                    value = binding.Converter.ConvertBack(value, sourceProperty.PropertyType, binding.ConverterParameter, binding.ConverterLanguage);
+                    value = binding.Converter.ConvertBack(value, sourceProperty.PropertyType, null, null);
                 }
 
                 sourceProperty.SetValue(source, XamlLoader.ConvertValue(value, sourceProperty.PropertyType));
@@ -185,7 +183,7 @@ namespace Windows.UI.Xaml.Data
                 value = sourceProperty == null ? source : sourceProperty.GetValue(source);
                 if (binding.Converter != null)
                 {
-                    value = binding.Converter.Convert(value, property.PropertyType, binding.ConverterParameter, binding.ConverterLanguage);
+                    value = binding.Converter.Convert(value, property.PropertyType, null, null);
                 }
 
                 value = XamlLoader.ConvertValue(value, property.PropertyType);

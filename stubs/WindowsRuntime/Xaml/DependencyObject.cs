@@ -26,16 +26,10 @@ namespace Windows.UI.Xaml
 
     public sealed class DependencyPropertyChangedEventArgs
     {
-        internal DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
+        internal DependencyPropertyChangedEventArgs(object newValue)
         {
-            Property = property;
-            OldValue = oldValue;
             NewValue = newValue;
         }
-
-        public DependencyProperty Property { get; private set; }
-
-        public object OldValue { get; private set; }
 
         public object NewValue { get; private set; }
     }
@@ -48,19 +42,16 @@ namespace Windows.UI.Xaml
     {
         private readonly PropertyMetadata metadata;
 
-        private DependencyProperty(string name, Type propertyType, Type ownerType, PropertyMetadata metadata)
+        private DependencyProperty(string name, Type propertyType, PropertyMetadata metadata)
         {
             Name = name;
             PropertyType = propertyType;
-            OwnerType = ownerType;
             this.metadata = metadata;
         }
 
         internal string Name { get; private set; }
 
         internal Type PropertyType { get; private set; }
-
-        internal Type OwnerType { get; private set; }
 
         internal object DefaultValue
         {
@@ -77,12 +68,12 @@ namespace Windows.UI.Xaml
 
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata)
         {
-            return new DependencyProperty(name, propertyType, ownerType, typeMetadata);
+            return new DependencyProperty(name, propertyType, typeMetadata);
         }
 
         public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
         {
-            return new DependencyProperty(name, propertyType, ownerType, defaultMetadata);
+            return new DependencyProperty(name, propertyType, defaultMetadata);
         }
 
         public PropertyMetadata GetMetadata(Type forType)
@@ -119,7 +110,7 @@ namespace Windows.UI.Xaml
                 PropertyMetadata metadata = dp.GetMetadata(GetType());
                 if (metadata != null && metadata.PropertyChangedCallback != null)
                 {
-                    metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, oldValue, value));
+                    metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(value));
                 }
 
                 OnValueChanged(dp, oldValue, value);

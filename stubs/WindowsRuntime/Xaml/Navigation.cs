@@ -8,21 +8,12 @@ namespace Windows.UI.Xaml.Navigation
 
     public sealed class NavigationEventArgs
     {
-        internal NavigationEventArgs(object content, object parameter, Type sourcePageType, Uri uri)
+        internal NavigationEventArgs(object parameter)
         {
-            Content = content;
             Parameter = parameter;
-            SourcePageType = sourcePageType;
-            Uri = uri;
         }
 
-        public object Content { get; private set; }
-
         public object Parameter { get; private set; }
-
-        public Type SourcePageType { get; private set; }
-
-        public Uri Uri { get; private set; }
     }
 }
 

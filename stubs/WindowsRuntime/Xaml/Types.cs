@@ -33,9 +33,6 @@ namespace Windows.UI.Xaml
 
     public enum FocusState
     {
-        Unfocused = 0,
-        Pointer = 1,
-        Keyboard = 2,
         Programmatic = 3
     }
 
@@ -65,11 +62,6 @@ namespace Windows.UI.Xaml
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-
-        public override string ToString()
-        {
-            return Left + "," + Top + "," + Right + "," + Bottom;
-        }
     }
 
     public struct GridLength
@@ -99,9 +91,6 @@ namespace Windows.UI.Xaml
     {
         public Duration(TimeSpan timeSpan)
         {
-            TimeSpan = timeSpan;
         }
-
-        public TimeSpan TimeSpan { get; private set; }
     }
 }

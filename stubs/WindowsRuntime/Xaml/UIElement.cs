@@ -21,8 +21,6 @@ namespace Windows.UI.Xaml
 
         public event RoutedEventHandler GotFocus;
 
-        public event RoutedEventHandler LostFocus;
-
         public Visibility Visibility
         {
             get { return (Visibility)GetValue(VisibilityProperty); }
@@ -125,13 +123,13 @@ namespace Windows.UI.Xaml
         {
         }
 
-        /// <summary>Raises GotFocus or LostFocus on this element and then on each of its parents.</summary>
-        internal void RaiseFocusEvent(bool gotFocus)
+        /// <summary>Raises GotFocus on this element and then on each of its parents.</summary>
+        internal void RaiseFocusEvent()
         {
             RoutedEventArgs e = new RoutedEventArgs { OriginalSource = this };
             for (UIElement element = this; element != null; element = element.TreeParent)
             {
-                RoutedEventHandler handler = gotFocus ? element.GotFocus : element.LostFocus;
+                RoutedEventHandler handler = element.GotFocus;
                 if (handler != null)
                 {
                     handler(element, e);
@@ -152,7 +150,6 @@ namespace Windows.UI.Xaml
             Width = double.NaN;
             Height = double.NaN;
             MaxWidth = double.PositiveInfinity;
-            MaxHeight = double.PositiveInfinity;
             HorizontalAlignment = HorizontalAlignment.Stretch;
             VerticalAlignment = VerticalAlignment.Stretch;
             Resources = new ResourceDictionary();
@@ -163,7 +160,6 @@ namespace Windows.UI.Xaml
         public double MinWidth { get; set; }
         public double MinHeight { get; set; }
         public double MaxWidth { get; set; }
-        public double MaxHeight { get; set; }
         public Thickness Margin { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; }
         public VerticalAlignment VerticalAlignment { get; set; }
@@ -298,7 +294,7 @@ namespace Windows.UI.Xaml
         {
             double width = double.IsNaN(Width) ? size.Width : Width;
             double height = double.IsNaN(Height) ? size.Height : Height;
-            return new Size(Math.Max(MinWidth, Math.Min(MaxWidth, width)), Math.Max(MinHeight, Math.Min(MaxHeight, height)));
+            return new Size(Math.Max(MinWidth, Math.Min(MaxWidth, width)), Math.Max(MinHeight, height));
         }
 
         internal override void OnValueChanged(DependencyProperty dp, object oldValue, object newValue)

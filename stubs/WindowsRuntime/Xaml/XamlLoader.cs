@@ -92,14 +92,14 @@ namespace Windows.UI.Xaml
 
             if (type == typeof(double))
             {
-                return text == "Auto" ? double.NaN : double.Parse(text, CultureInfo.InvariantCulture);
+                return double.Parse(text, CultureInfo.InvariantCulture);
             }
 
             if (type == typeof(Thickness))
             {
                 double[] v = text.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries)
                     .Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-                return v.Length == 1 ? new Thickness(v[0]) : v.Length == 2 ? new Thickness(v[0], v[1], v[0], v[1]) : new Thickness(v[0], v[1], v[2], v[3]);
+                return v.Length == 1 ? new Thickness(v[0]) : new Thickness(v[0], v[1], v[2], v[3]);
             }
 
             if (type == typeof(GridLength))
@@ -109,9 +109,9 @@ namespace Windows.UI.Xaml
                     return GridLength.Auto;
                 }
 
-                if (text.EndsWith("*"))
+                if (text == "*")
                 {
-                    return new GridLength(text == "*" ? 1 : double.Parse(text.TrimEnd('*'), CultureInfo.InvariantCulture), GridUnitType.Star);
+                    return new GridLength(1, GridUnitType.Star);
                 }
 
                 return new GridLength(double.Parse(text, CultureInfo.InvariantCulture));
@@ -122,24 +122,9 @@ namespace Windows.UI.Xaml
                 return ParseColor(text);
             }
 
-            if (type == typeof(Brush) || type == typeof(SolidColorBrush))
-            {
-                return new SolidColorBrush(ParseColor(text));
-            }
-
-            if (type == typeof(Uri))
-            {
-                return new Uri(text, UriKind.RelativeOrAbsolute);
-            }
-
             if (type == typeof(ImageSource))
             {
                 return new BitmapImage(new Uri(text));
-            }
-
-            if (type == typeof(Duration))
-            {
-                return new Duration(TimeSpan.Parse(text, CultureInfo.InvariantCulture));
             }
 
             return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
@@ -180,22 +165,7 @@ namespace Windows.UI.Xaml
 
         private static Color ParseColor(string text)
         {
-            switch (text)
-            {
-                case "Transparent":
-                    return Colors.Transparent;
-                case "White":
-                    return Color.FromArgb(255, 255, 255, 255);
-                case "Black":
-                    return Color.FromArgb(255, 0, 0, 0);
-            }
-
             uint value = uint.Parse(text.TrimStart('#'), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-            if (text.Length == 7)
-            {
-                value |= 0xFF000000;
-            }
-
             return Color.FromArgb((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
         }
 
@@ -231,7 +201,7 @@ namespace Windows.UI.Xaml
                 return attribute.Name;
             }
 
-            return new[] { "Content", "Children", "Child" }.FirstOrDefault(name => FindProperty(type, name) != null);
+            return null;
         }
 
         private static bool CanSet(PropertyInfo property)
@@ -254,17 +224,12 @@ namespace Windows.UI.Xaml
                 int dot = name.IndexOf('.');
                 if (dot > 0)
                 {
-                    SetPropertyElement(target, ResolveType(child.Name.Namespace, name.Substring(0, dot)), name.Substring(dot + 1), child);
+                    SetPropertyElement(target, name.Substring(dot + 1), child);
                 }
                 else
                 {
                     AddContent(target, child);
                 }
-            }
-
-            if (!element.HasElements && element.Value.Trim().Length > 0)
-            {
-                SetMember(target, null, ContentPropertyName(target.GetType()), element.Value.Trim());
             }
 
             parents.RemoveAt(parents.Count - 1);
@@ -280,7 +245,7 @@ namespace Windows.UI.Xaml
         private void SetAttribute(object target, XAttribute attribute)
         {
             string name = attribute.Name.LocalName;
-            if (attribute.Name == X + "Name" || attribute.Name == "Name")
+            if (attribute.Name == X + "Name")
             {
                 RegisterName(target, attribute.Value);
                 PropertyInfo property = FindProperty(target.GetType(), "Name");
@@ -364,7 +329,7 @@ namespace Windows.UI.Xaml
             }
         }
 
-        private void SetDependencyProperty(object target, Type owner, string name, object value)
+        private void SetDependencyProperty(object target, Type owner, string name, string text)
         {
             DependencyProperty dp = FindDependencyProperty(owner, name);
             if (dp == null || !(target is DependencyObject))
@@ -372,7 +337,7 @@ namespace Windows.UI.Xaml
                 throw new InvalidOperationException("Unknown XAML member " + owner.Name + "." + name + " on " + target.GetType());
             }
 
-            ((DependencyObject)target).SetValue(dp, value is string ? Value((string)value, dp.PropertyType) : value);
+            ((DependencyObject)target).SetValue(dp, Value(text, dp.PropertyType));
         }
 
         /// <summary>Attribute text as a value: markup extensions evaluated, else converted to the type.</summary>
@@ -383,11 +348,6 @@ namespace Windows.UI.Xaml
                 return FindResource(text.Substring(16, text.Length - 17).Trim());
             }
 
-            if (text == "{x:Null}")
-            {
-                return null;
-            }
-
             if (type == typeof(Type))
             {
                 return ResolveType(Presentation, text);
@@ -395,11 +355,9 @@ namespace Windows.UI.Xaml
 
             if (type == typeof(DependencyProperty))
             {
-                // Setter.Property: "Name" of the style's target type, or "Owner.Name".
+                // Setter.Property: "Name" of the style's target type.
                 Style style = parents.OfType<Style>().LastOrDefault();
-                int dot = text.IndexOf('.');
-                Type owner = dot > 0 ? ResolveType(Presentation, text.Substring(0, dot)) : style == null ? null : style.TargetType;
-                return owner == null ? null : FindDependencyProperty(owner, text.Substring(dot + 1));
+                return style == null ? null : FindDependencyProperty(style.TargetType, text);
             }
 
             return ConvertText(text, type);
@@ -427,7 +385,7 @@ namespace Windows.UI.Xaml
             return value;
         }
 
-        /// <summary>{Binding}, {Binding Path} and {Binding Path=X, Mode=TwoWay, Converter={StaticResource c}, ...}.</summary>
+        /// <summary>{Binding Path}, with Mode=TwoWay or Converter={StaticResource c} after the path.</summary>
         private Binding ParseBinding(string text)
         {
             Binding binding = new Binding();
@@ -452,10 +410,7 @@ namespace Windows.UI.Xaml
                 }
             }
 
-            if (body.Trim().Length > 0)
-            {
-                parts.Add(body.Substring(start));
-            }
+            parts.Add(body.Substring(start));
 
             foreach (string part in parts)
             {
@@ -470,14 +425,8 @@ namespace Windows.UI.Xaml
                     case "Mode":
                         binding.Mode = (BindingMode)Enum.Parse(typeof(BindingMode), value);
                         break;
-                    case "ElementName":
-                        binding.ElementName = value;
-                        break;
                     case "Converter":
                         binding.Converter = (IValueConverter)Value(value, typeof(IValueConverter));
-                        break;
-                    case "ConverterParameter":
-                        binding.ConverterParameter = value;
                         break;
                     default:
                         throw new InvalidOperationException("Unknown binding member " + key);
@@ -488,19 +437,11 @@ namespace Windows.UI.Xaml
         }
 
         /// <summary>A property element: one value set, or values added to the property's collection.</summary>
-        private void SetPropertyElement(object target, Type owner, string name, XElement element)
+        private void SetPropertyElement(object target, string name, XElement element)
         {
             List<XElement> children = element.Elements().ToList();
             PropertyInfo property = FindProperty(target.GetType(), name);
-            if (property == null)
-            {
-                SetDependencyProperty(target, owner, name, Create(children.Single()));
-            }
-            else if (children.Count == 0)
-            {
-                SetMember(target, null, name, element.Value.Trim());
-            }
-            else if (children.Count == 1 && CanSet(property) && property.PropertyType.IsAssignableFrom(ResolveType(children[0].Name.Namespace, children[0].Name.LocalName)))
+            if (children.Count == 1 && CanSet(property) && property.PropertyType.IsAssignableFrom(ResolveType(children[0].Name.Namespace, children[0].Name.LocalName)))
             {
                 property.SetValue(target, Create(children[0]));
             }
@@ -516,7 +457,7 @@ namespace Windows.UI.Xaml
         /// <summary>Content: set to the content property, or added to it when it is a collection.</summary>
         private void AddContent(object target, XElement element)
         {
-            if (target is IDictionary<object, object> || target is IList)
+            if (target is ResourceDictionary)
             {
                 AddTo(target, element);
                 return;
@@ -539,19 +480,14 @@ namespace Windows.UI.Xaml
             }
         }
 
-        /// <summary>Adds to a list, or to a dictionary by x:Key (else x:Name, else a style's target type).</summary>
+        /// <summary>Adds to a list, or to a dictionary by x:Key (else x:Name).</summary>
         private void AddTo(object collection, XElement element)
         {
             object item = Create(element);
-            IDictionary<object, object> dictionary = collection as IDictionary<object, object>;
+            ResourceDictionary dictionary = collection as ResourceDictionary;
             if (dictionary != null)
             {
                 object key = (string)element.Attribute(X + "Key") ?? (string)element.Attribute(X + "Name");
-                if (key == null && item is Style)
-                {
-                    key = ((Style)item).TargetType;
-                }
-
                 dictionary[key] = item;
             }
             else

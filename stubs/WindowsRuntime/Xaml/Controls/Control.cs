@@ -21,7 +21,7 @@ namespace Windows.UI.Xaml.Controls
         }
 
         /// <summary>
-        /// The control that had focus loses it (LostFocus); then GotFocus is raised on this
+        /// The control that had focus loses it (OnLostFocus); then GotFocus is raised on this
         /// control and on each of its parents, with this control as OriginalSource.
         /// </summary>
         public bool Focus(FocusState value)
@@ -33,11 +33,9 @@ namespace Windows.UI.Xaml.Controls
                 if (previous != null)
                 {
                     previous.OnLostFocus(new RoutedEventArgs { OriginalSource = previous });
-                    previous.RaiseFocusEvent(false);
                 }
 
-                OnGotFocus(new RoutedEventArgs { OriginalSource = this });
-                RaiseFocusEvent(true);
+                RaiseFocusEvent();
             }
 
             return true;
@@ -55,10 +53,6 @@ namespace Windows.UI.Xaml.Controls
             OnPointerExited(new PointerRoutedEventArgs { OriginalSource = this });
         }
 
-        protected virtual void OnGotFocus(RoutedEventArgs e)
-        {
-        }
-
         protected virtual void OnLostFocus(RoutedEventArgs e)
         {
         }
@@ -72,7 +66,6 @@ namespace Windows.UI.Xaml.Controls
         }
     }
 
-    [ContentProperty(Name = "Content")]
     public class ContentControl : Control
     {
         public static DependencyProperty ContentProperty { get; } =
@@ -132,8 +125,6 @@ namespace Windows.UI.Xaml.Controls
 
     public class Page : UserControl
     {
-        public Frame Frame { get; internal set; }
-
         protected internal virtual void OnNavigatedTo(NavigationEventArgs e)
         {
         }
@@ -160,16 +151,6 @@ namespace Windows.UI.Xaml.Controls
         public bool CanGoForward
         {
             get { return (bool)GetValue(CanGoForwardProperty); }
-        }
-
-        public Type CurrentSourcePageType
-        {
-            get { return current == null ? null : current.Item1; }
-        }
-
-        public int BackStackDepth
-        {
-            get { return backStack.Count; }
         }
 
         public bool Navigate(Type sourcePageType)
@@ -214,9 +195,8 @@ namespace Windows.UI.Xaml.Controls
             SetValue(CanGoForwardProperty, forwardStack.Count > 0);
 
             Page page = (Page)Activator.CreateInstance(entry.Item1);
-            page.Frame = this;
             Content = page;
-            page.OnNavigatedTo(new NavigationEventArgs(page, entry.Item2, entry.Item1, null));
+            page.OnNavigatedTo(new NavigationEventArgs(entry.Item2));
         }
     }
 }

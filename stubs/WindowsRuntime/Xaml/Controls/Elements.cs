@@ -18,11 +18,6 @@ namespace Windows.UI.Xaml.Controls
     {
     }
 
-    public class CheckBox : ToggleButton
-    {
-    }
-
-    [ContentProperty(Name = "Text")]
     public sealed class TextBlock : FrameworkElement
     {
         public static DependencyProperty TextProperty { get; } =
@@ -89,8 +84,6 @@ namespace Windows.UI.Xaml.Controls
         public static DependencyProperty IsOnProperty { get; } =
             DependencyProperty.Register("IsOn", typeof(bool), typeof(ToggleSwitch), new PropertyMetadata(false));
 
-        public event RoutedEventHandler Toggled;
-
         public bool IsOn
         {
             get { return (bool)GetValue(IsOnProperty); }
@@ -98,15 +91,6 @@ namespace Windows.UI.Xaml.Controls
         }
 
         public object Header { get; set; }
-
-        internal override void OnValueChanged(DependencyProperty dp, object oldValue, object newValue)
-        {
-            base.OnValueChanged(dp, oldValue, newValue);
-            if (dp == IsOnProperty && Toggled != null)
-            {
-                Toggled(this, new RoutedEventArgs { OriginalSource = this });
-            }
-        }
     }
 
     /// <summary>
@@ -132,24 +116,24 @@ namespace Windows.UI.Xaml.Controls
         {
             this.source = source;
             SourceString = null;
-            RaiseLoadCompletedLater(source);
+            RaiseLoadCompletedLater();
         }
 
         public void NavigateToString(string text)
         {
             source = null;
             SourceString = text;
-            RaiseLoadCompletedLater(null);
+            RaiseLoadCompletedLater();
         }
 
-        private void RaiseLoadCompletedLater(Uri uri)
+        private void RaiseLoadCompletedLater()
         {
             Task.Delay(1).ContinueWith(t =>
             {
                 LoadCompletedEventHandler handler = LoadCompleted;
                 if (handler != null)
                 {
-                    handler(this, new NavigationEventArgs(null, null, null, uri));
+                    handler(this, new NavigationEventArgs(null));
                 }
             });
         }
@@ -184,18 +168,6 @@ namespace Windows.UI.Xaml.Controls.Primitives
             {
                 command.Execute(null);
             }
-        }
-    }
-
-    public class ToggleButton : ButtonBase
-    {
-        public static DependencyProperty IsCheckedProperty { get; } =
-            DependencyProperty.Register("IsChecked", typeof(bool?), typeof(ToggleButton), new PropertyMetadata(false));
-
-        public bool? IsChecked
-        {
-            get { return (bool?)GetValue(IsCheckedProperty); }
-            set { SetValue(IsCheckedProperty, value); }
         }
     }
 

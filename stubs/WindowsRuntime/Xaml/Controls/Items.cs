@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using Windows.UI.Xaml.Controls.Primitives;
-using Windows.UI.Xaml.Markup;
 
 namespace Windows.UI.Xaml.Controls
 {
@@ -45,7 +44,6 @@ namespace Windows.UI.Xaml.Controls
         }
     }
 
-    [ContentProperty(Name = "Items")]
     public class ItemsControl : Control
     {
         public static DependencyProperty ItemsSourceProperty { get; } =

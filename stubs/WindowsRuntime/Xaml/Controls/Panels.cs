@@ -157,7 +157,6 @@ namespace Windows.UI.Xaml.Controls
         }
     }
 
-    [ContentProperty(Name = "Child")]
     public class Border : FrameworkElement
     {
         private UIElement child;
@@ -167,8 +166,6 @@ namespace Windows.UI.Xaml.Controls
             get { return child; }
             set { child = ReplaceChild(child, value); }
         }
-
-        public Brush Background { get; set; }
 
         internal override IEnumerable<UIElement> ChildElements
         {

@@ -1,22 +1,17 @@
-// Stand-in for the Windows Runtime: Windows.UI.Xaml.Media.Animation storyboards (begun and stopped, nothing moves).
+// Stand-in for the Windows Runtime: Windows.UI.Xaml.Media.Animation storyboards (begun, nothing moves).
 using System.Collections.ObjectModel;
-using Windows.UI.Xaml.Markup;
 
 namespace Windows.UI.Xaml.Media.Animation
 {
     public enum ClockState
     {
         Active = 0,
-        Filling = 1,
         Stopped = 2
     }
 
     public class Timeline : DependencyObject
     {
         public Duration Duration { get; set; }
-
-        /// <summary>The object given to Storyboard.SetTarget.</summary>
-        internal DependencyObject Target { get; set; }
     }
 
     public sealed class TimelineCollection : Collection<Timeline>
@@ -28,8 +23,7 @@ namespace Windows.UI.Xaml.Media.Animation
         public double FromHorizontalOffset { get; set; }
     }
 
-    /// <summary>Records whether it was begun: Active after Begin(), Stopped before and after Stop().</summary>
-    [ContentProperty(Name = "Children")]
+    /// <summary>Records whether it was begun: Stopped before Begin(), Active after.</summary>
     public sealed class Storyboard : Timeline
     {
         private ClockState state = ClockState.Stopped;
@@ -43,17 +37,11 @@ namespace Windows.UI.Xaml.Media.Animation
 
         public static void SetTarget(Timeline timeline, DependencyObject target)
         {
-            timeline.Target = target;
         }
 
         public void Begin()
         {
             state = ClockState.Active;
-        }
-
-        public void Stop()
-        {
-            state = ClockState.Stopped;
         }
 
         public ClockState GetCurrentState()

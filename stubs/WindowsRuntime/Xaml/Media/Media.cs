@@ -15,8 +15,7 @@ namespace Windows.UI.Xaml.Media
     public enum AlignmentX
     {
         Left = 0,
-        Center = 1,
-        Right = 2
+        Center = 1
     }
 
     public class Brush : DependencyObject
