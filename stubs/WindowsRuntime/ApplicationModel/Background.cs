@@ -43,27 +43,23 @@ namespace Windows.ApplicationModel.Background
         void Unregister(bool cancelTask);
     }
 
+    /// <summary>The host runs no tasks: the trigger and conditions are taken and not kept.</summary>
     public sealed class BackgroundTaskBuilder
     {
-        private readonly List<IBackgroundCondition> _conditions = new List<IBackgroundCondition>();
-        private IBackgroundTrigger _trigger;
-
         public string Name { get; set; }
         public string TaskEntryPoint { get; set; }
 
         public void SetTrigger(IBackgroundTrigger trigger)
         {
-            _trigger = trigger;
         }
 
         public void AddCondition(IBackgroundCondition condition)
         {
-            _conditions.Add(condition);
         }
 
         public BackgroundTaskRegistration Register()
         {
-            return BackgroundTaskRegistration.Add(Name, TaskEntryPoint, _trigger, _conditions.ToArray());
+            return BackgroundTaskRegistration.Add(Name);
         }
     }
 
@@ -89,11 +85,6 @@ namespace Windows.ApplicationModel.Background
 
         public Guid TaskId { get; private set; }
         public string Name { get; private set; }
-        public IBackgroundTrigger Trigger { get; private set; }
-
-        /// <summary>Host state: what the builder was given.</summary>
-        public string TaskEntryPoint { get; private set; }
-        public IReadOnlyList<IBackgroundCondition> Conditions { get; private set; }
 
         public void Unregister(bool cancelTask)
         {
@@ -103,16 +94,12 @@ namespace Windows.ApplicationModel.Background
             }
         }
 
-        internal static BackgroundTaskRegistration Add(string name, string entryPoint, IBackgroundTrigger trigger,
-            IReadOnlyList<IBackgroundCondition> conditions)
+        internal static BackgroundTaskRegistration Add(string name)
         {
             var registration = new BackgroundTaskRegistration
             {
                 TaskId = Guid.NewGuid(),
-                Name = name,
-                TaskEntryPoint = entryPoint,
-                Trigger = trigger,
-                Conditions = conditions
+                Name = name
             };
             lock (s_tasks)
             {
