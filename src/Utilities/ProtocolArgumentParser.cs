@@ -47,10 +47,13 @@ namespace Common.Utilities
                     var split = queryString.Split('?')[1];
                     var parameters = split.Split('&');
 
-                    // A pair without '=' or a repeated key throws here. The catch then returns the
-                    // empty dictionary, so one bad pair discards all the arguments. Only the text
-                    // after the first '?' is parsed, and values are not URL-decoded.
-                    result = parameters.Select(x => x.Split('=')).ToDictionary(y => y[0], y => y[1], StringComparer.OrdinalIgnoreCase);
+                    // A pair without '=' is skipped and a repeated key keeps its last value, so the
+                    // other arguments are kept. Only the text after the first '?' is parsed, and
+                    // values are not URL-decoded.
+                    foreach (var pair in parameters.Select(x => x.Split('=')).Where(y => y.Length > 1))
+                    {
+                        result[pair[0]] = pair[1];
+                    }
 
                 }
             }

@@ -66,13 +66,13 @@ namespace Common.Tests
         }
 
         [Fact]
-        public void ProtocolArgumentsWithoutQueryOrWithABadPairAreEmpty()
+        public void ProtocolArgumentsWithoutQueryAreEmptyAndABadPairIsSkipped()
         {
             Assert.Empty(ProtocolArgumentParser.GetArgumentCollection("app:page"));
             Assert.Empty(ProtocolArgumentParser.GetArgumentCollection(null));
-            // One pair without '=' discards all of them; so does a key given twice.
-            Assert.Empty(ProtocolArgumentParser.GetArgumentCollection("app:page?section=a&browser"));
-            Assert.Empty(ProtocolArgumentParser.GetArgumentCollection("app:page?page=a&Page=b"));
+            // A pair without '=' is skipped, the others are kept; a key given twice keeps its last value.
+            Assert.Equal(new Dictionary<string, string> { { "section", "a" } }, ProtocolArgumentParser.GetArgumentCollection("app:page?section=a&browser"));
+            Assert.Equal(new Dictionary<string, string> { { "page", "b" } }, ProtocolArgumentParser.GetArgumentCollection("app:page?page=a&Page=b"));
         }
 
         [Fact]
@@ -131,6 +131,10 @@ namespace Common.Tests
             Assert.True(await folder.AppendFileContentsAsync("a.txt", " und mehr", CreationCollisionOption.OpenIfExists, FileAccessMode.ReadWrite));
 
             Assert.Equal("Grüße und mehr", await folder.GetFileContentsAsync("a.txt"));
+
+            // Shorter text written over the opened file leaves nothing of the old text.
+            Assert.True(await folder.WriteFileContentsAsync("a.txt", "ab", CreationCollisionOption.OpenIfExists));
+            Assert.Equal("ab", await folder.GetFileContentsAsync("a.txt"));
         }
 
         [Fact]

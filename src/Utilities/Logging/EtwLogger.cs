@@ -230,10 +230,9 @@ namespace Common.Utilities.Logging
         private unsafe bool LogEvent(EtwLogType logType, string time, string severity, string message, string exception, string stack)
         {
             EventDescriptor eventDesc;
+            IntPtr[] memPtr = new IntPtr[5];
             try
             {
-                IntPtr[] memPtr = new IntPtr[5];
-
                 // One descriptor per field, in the order time, severity, message, exception,
                 // stack, which the event manifest must match.
                 byte* pDataPointer = stackalloc byte[sizeof(EventDataDescriptor) * 5];
@@ -253,8 +252,7 @@ namespace Common.Utilities.Logging
                     memPtr[i] = Marshal.StringToHGlobalUni(strInput[i]);
                     if (memPtr[i] == IntPtr.Zero)
                     {
-                        // Returning here leaves the strings already allocated for earlier fields
-                        // unfreed.
+                        // The strings already allocated for earlier fields are freed in finally.
                         return false;
                     }
                     pDataDescriptor[i].DataPointer = (ulong)memPtr[i];
@@ -281,17 +279,19 @@ namespace Common.Utilities.Logging
                 {
                     EtwNativeMethods.EventWrite(_evtRegHandle.UnsafeValue, ref eventDesc, 5U, (IntPtr)pDataDescriptor);
                 }
-
-                // Frees only after EventWrite, which reads the buffers synchronously; if an
-                // exception is thrown before this, the buffers are not freed.
-                for (int i = 0; i < 5; i++)
-                {
-                    Marshal.FreeHGlobal(memPtr[i]);
-                }
             }
             catch (Exception)
             {
                 return false;
+            }
+            finally
+            {
+                // Frees only after EventWrite, which reads the buffers synchronously, and also
+                // when an exception or an early return ends the write; unset entries are zero.
+                for (int i = 0; i < 5; i++)
+                {
+                    Marshal.FreeHGlobal(memPtr[i]);
+                }
             }
             return true;
         }

@@ -205,6 +205,7 @@ namespace Common.Utilities.Logging
         {
             DataWriter writer = null;
             IOutputStream output = null;
+            IRandomAccessStream fileStream = null;
             try
             {
                 StorageFolder folder = ApplicationData.Current.LocalFolder;
@@ -214,7 +215,7 @@ namespace Common.Utilities.Logging
                 StorageFile file = await sFolder.CreateFileAsync(_LogFileName,
                     CreationCollisionOption.OpenIfExists);
 
-                var fileStream = await file.OpenAsync(FileAccessMode.ReadWrite);
+                fileStream = await file.OpenAsync(FileAccessMode.ReadWrite);
 
                 // Starting the output at the current size is what turns the ReadWrite open into an
                 // append.
@@ -262,7 +263,7 @@ namespace Common.Utilities.Logging
             finally
             {
                 // The stream is detached before the writer is disposed, so the writer does not
-                // close the stream. The output is then disposed separately.
+                // close the stream. The output and the file stream are then disposed separately.
                 if (writer != null)
                 {
 
@@ -272,6 +273,10 @@ namespace Common.Utilities.Logging
                 if (output != null)
                 {
                     output.Dispose();
+                }
+                if (fileStream != null)
+                {
+                    fileStream.Dispose();
                 }
             }
         }

@@ -40,10 +40,16 @@ namespace Common.Utilities.Logging
         public static async void Log(LogSeverity severity, string message)
         {
             // This method is async void, so callers cannot await it. Log writes may finish after
-            // the caller continues, and exceptions from the lookup or the write reach the
-            // synchronization context instead of the caller.
-            await Logger.InstanceAsync();
-            await _instance.LogAsync(severity, message);
+            // the caller continues; a failed lookup or write drops the entry, so no exception
+            // reaches the synchronization context.
+            try
+            {
+                await Logger.InstanceAsync();
+                await _instance.LogAsync(severity, message);
+            }
+            catch (System.Exception)
+            {
+            }
         }
 
         /// <summary>
@@ -53,8 +59,14 @@ namespace Common.Utilities.Logging
         {
             // Same flow as the message-only overload. The exception is passed through unchanged
             // for the logger to record.
-            await Logger.InstanceAsync();
-            await _instance.LogAsync(severity, customMessage, exeption);
+            try
+            {
+                await Logger.InstanceAsync();
+                await _instance.LogAsync(severity, customMessage, exeption);
+            }
+            catch (System.Exception)
+            {
+            }
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Windows.Storage.Streams
 
     public interface IRandomAccessStream : IInputStream, IOutputStream
     {
-        ulong Size { get; }
+        ulong Size { get; set; }
         IOutputStream GetOutputStreamAt(ulong position);
     }
 
@@ -79,6 +79,14 @@ namespace Windows.Storage.Streams
         public ulong Size
         {
             get { return (ulong)new FileInfo(_path).Length; }
+            set
+            {
+                CheckWrite();
+                using (var stream = new FileStream(_path, FileMode.Open, FileAccess.Write, Share))
+                {
+                    stream.SetLength((long)value);
+                }
+            }
         }
 
         public IOutputStream GetOutputStreamAt(ulong position)

@@ -89,7 +89,7 @@ namespace Common.Utilities.Wrappers.Storage
         {
             var output = new Dictionary<string, string>();
 
-            IReadOnlyList<StorageFile> files = await Context.GetFilesAsync();
+            IReadOnlyList<StorageFile> files = Context != null ? await Context.GetFilesAsync() : null;
 
             if (files != null)
             {
@@ -135,13 +135,13 @@ namespace Common.Utilities.Wrappers.Storage
                 try
                 {
                     StorageFile file = await Context.CreateFileAsync(fileName, collisionOption);
-                    // Writing starts at position 0 and the stream is not truncated. If an existing
-                    // file is opened and the new text is shorter, the old file's tail stays after
-                    // it. For example, writing "ab" over "abcdef" leaves "abcdef".
+                    // Writing starts at position 0 and the stream is emptied first, so an existing
+                    // file that is opened keeps no tail of its old text.
                     IRandomAccessStream readStream = await file.OpenAsync(fileAccessMode);
 
                     using (IRandomAccessStream randomAccessStream = readStream)
                     {
+                        randomAccessStream.Size = 0;
                         using (DataWriter dataWriter = new DataWriter(randomAccessStream))
                         {
                             dataWriter.WriteString(fileContents);
