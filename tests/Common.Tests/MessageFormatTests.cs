@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Common.Model;
 using Common.Model.Messaging;
@@ -43,13 +44,25 @@ namespace Common.Tests
             Assert.Equal("False us,True de", string.Join(",", read.MessageFilter.CountryList.Select(c => c.Exclude + " " + c.Value)));
             Assert.Equal(new[] { "en-US" }, read.MessageFilter.LangList);
             Assert.Null(read.MessageFilter.MtmList);
+
+            // A user culture with another calendar writes the same date.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                Assert.Contains(">2014-03-05<", SimpleSerializer.Serialize(message));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
         public void CustomDataRoundTripsSubscriptionAndMachineInformation()
         {
             EvritraMetroSubscriptionType subscription = MessagingTests.Subscription(
-                MessagingTests.Channel("News", Brand.Think, "us", "http://news.test/"), MessagingTests.Channel("OnDemand"));
+                MessagingTests.Channel("News", Brand.Think, "us", "http://news.test/"), MessagingTests.Channel("OnDemand"), MessagingTests.Channel("Others", Brand.Other));
             subscription.SectionList.Add(new HideSectionType { SectionId = "Support", FriendlyName = "Support", Brand = Brand.Idea, Country = "de" });
             MachineInformation machine = new MachineInformation
             {
@@ -67,6 +80,7 @@ namespace Common.Tests
             Assert.Equal(subscription.ChannelList[0].Id, news.Id);
             Assert.Equal("News Think us http://news.test/", news.FriendlyName + " " + news.Brand + " " + news.Country + " " + news.BaseUrl);
             Assert.Equal("OnDemand", read.EvritraMetroSubscription.ChannelList[1].FriendlyName);
+            Assert.Equal(Brand.Other, read.EvritraMetroSubscription.ChannelList[2].Brand);
             HideSectionType hide = Assert.Single(read.EvritraMetroSubscription.SectionList);
             Assert.Equal("Support Support Idea de", hide.SectionId + " " + hide.FriendlyName + " " + hide.Brand + " " + hide.Country);
             MachineInformation readMachine = read.MachineInformation;

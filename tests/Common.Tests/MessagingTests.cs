@@ -98,7 +98,7 @@ namespace Common.Tests
         private void Cache(EvritraMetroSubscriptionType subscription, int daysOld)
         {
             _settings.SetContainerValue("MessageSubscriptions", "CachedFileContents", SimpleSerializer.Serialize(subscription));
-            _settings.SetContainerValue("MessageSubscriptions", "CacheCreationDate", DateTime.Now.Date.AddDays(-daysOld).ToString());
+            _settings.SetContainerValue("MessageSubscriptions", "CacheCreationDate", DateTime.Now.Date.AddDays(-daysOld).ToString(CultureInfo.InvariantCulture));
         }
 
         [Fact]
@@ -117,7 +117,25 @@ namespace Common.Tests
                 Assert.Equal(subscription.ChannelList[4].Id, (await agent.GetOnDemandChannelAsync()).Id);
                 Assert.Equal("Support", Assert.Single(await agent.GetHideSectionsAsync()).SectionId);
                 Assert.Equal(served, _settings.GetContainerValue("MessageSubscriptions", "CachedFileContents"));
-                Assert.Equal(DateTime.Today, DateTime.Parse((string)_settings.GetContainerValue("MessageSubscriptions", "CacheCreationDate")));
+                Assert.Equal(DateTime.Today, DateTime.Parse((string)_settings.GetContainerValue("MessageSubscriptions", "CacheCreationDate"), CultureInfo.InvariantCulture));
+
+                // A cache written under one user culture is read under another, with another calendar.
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                try
+                {
+                    CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+                    Cache(subscription, 8);
+                    ForgetSubscription();
+                    await ChannelNamesAsync();
+                    CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+                    ForgetSubscription();
+                    Assert.Equal(new[] { "News", "All" }, await ChannelNamesAsync());
+                    Assert.Equal(2, server.Requests.Count);
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
             }
         }
 
@@ -406,6 +424,7 @@ namespace Common.Tests
             Assert.False(eligible(noContent));
             Assert.False(eligible(Message(-1)));
             Assert.False(eligible(Filtered(f => f.BrandList = new List<NegatableBrand> { new NegatableBrand(true, Brand.Think) })));
+            Assert.True(eligible(Filtered(f => f.BrandList = new List<NegatableBrand> { new NegatableBrand(false, Brand.None) })));
             Assert.False(eligible(Filtered(f => f.SubBrandList[0].Value = "Think Tower")));
             Assert.False(eligible(Filtered(f => f.CountryList = new List<NegatableString> { new NegatableString(true, "US") })));
             Assert.False(eligible(Filtered(f => f.FamilyList[0].Value = "Book 9")));

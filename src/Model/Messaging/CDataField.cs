@@ -79,10 +79,11 @@ namespace Common.Model.Messaging
             {
                 String cdataContents = String.Empty;
 
+                bool isEmptyElement = reader.IsEmptyElement;
                 reader.ReadStartElement();
                 // CDATA or plain text both yield the same string, and markup inside CDATA comes
                 // back unescaped.
-                if (!reader.IsEmptyElement)
+                if (!isEmptyElement)
                 {
                     reader.MoveToContent();
                     cdataContents = reader.ReadContentAsString();

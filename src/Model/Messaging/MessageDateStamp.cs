@@ -70,9 +70,10 @@ namespace Common.Model.Messaging
             if (reader != null)
             {
 
-                // Steps past the start tag first, then checks the node the reader lands on.
+                // Checked before the start tag is consumed: a self-closing element has no content.
+                bool isEmptyElement = reader.IsEmptyElement;
                 reader.ReadStartElement();
-                if (!reader.IsEmptyElement)
+                if (!isEmptyElement)
                 {
                     reader.MoveToContent();
                     dateString = reader.ReadContentAsString();
@@ -92,7 +93,7 @@ namespace Common.Model.Messaging
             if (writer != null)
             {
                 // Default serialization
-                writer.WriteString(DateStamp.ToString(MessageDateFormat));
+                writer.WriteString(DateStamp.ToString(MessageDateFormat, CultureInfo.InvariantCulture));
             }
         }
         #endregion

@@ -68,7 +68,7 @@ namespace Common.Model.Messaging
             if (writer != null)
             {
                 // Each attribute is omitted when it holds its default: an empty Guid, blank text,
-                // or Other.
+                // or None.
                 if (this.Id != Guid.Empty)
                 {
                     writer.WriteStartAttribute(SubscriptionItemElementNames.IdAttributeName);
@@ -90,7 +90,7 @@ namespace Common.Model.Messaging
                     writer.WriteEndAttribute();
                 }
 
-                if (this.Brand != MachineInformation.BrandType.Other)
+                if (this.Brand != MachineInformation.BrandType.None)
                 {
                     writer.WriteStartAttribute(SubscriptionItemElementNames.BrandAttributeName);
                     writer.WriteString(this.Brand.ToString().ToLowerInvariant());
@@ -108,11 +108,13 @@ namespace Common.Model.Messaging
         {
             if (reader != null)
             {
-                reader.MoveToAttribute(SubscriptionItemElementNames.IdAttributeName);
-                String guidString = reader.ReadContentAsString();
-                // The id is required on read. A missing attribute or a malformed Guid throws, and
-                // nothing here catches it.
-                this.Id = new Guid(guidString);
+                // A missing id leaves the empty Guid, which WriteXml omits. A malformed Guid
+                // throws, and nothing here catches it.
+                if (reader.MoveToAttribute(SubscriptionItemElementNames.IdAttributeName))
+                {
+                    String guidString = reader.ReadContentAsString();
+                    this.Id = new Guid(guidString);
+                }
 
                 // GetAttribute does not move the reader. Absent attributes leave these properties
                 // null.

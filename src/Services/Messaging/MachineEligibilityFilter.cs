@@ -151,7 +151,7 @@ namespace Common.Services.Messaging
                         // The brand check, unlike the others, runs even when the machine brand is
                         // None. In that case the pruned list matches nothing unless it is empty.
                         var matchedBrand = message.MessageFilter.BrandList.FirstOrDefault(x => x.Value.Equals(machineInformation.Brand) && (x.Exclude.Equals(false)));
-                        isMatched = isMatched && (matchedBrand != null);
+                        isMatched = isMatched && (matchedBrand != null || !message.MessageFilter.BrandList.Any());
                     }
 
                     //Valid message does not meet the Sub Brand requirement

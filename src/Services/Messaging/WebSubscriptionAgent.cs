@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Common.Model;
@@ -77,8 +78,8 @@ namespace Common.Services.Messaging
                     IEnumerable<SubscriptionChannel> channelList = await GetChannelsFromSubscriptionAsync();
 
                     // If GetChannelsFromSubscriptionAsync returns null after a failure, this
-                    // throws, the catch swallows it, and the method returns null.
-                    IEnumerable<SubscriptionChannel> filteredChannelList = channelList.Where(x => !x.FriendlyName.Equals(onDemand, StringComparison.OrdinalIgnoreCase));
+                    // throws, the catch swallows it, and the method returns an empty sequence.
+                    IEnumerable<SubscriptionChannel> filteredChannelList = channelList.Where(x => !onDemand.Equals(x.FriendlyName, StringComparison.OrdinalIgnoreCase));
                     if (filteredChannelList != null && filteredChannelList.Any())
                     {
                         _cachedNonOnDemandChannels = filteredChannelList.ToList();
@@ -90,8 +91,8 @@ namespace Common.Services.Messaging
             {
                 _ = exception.Message;
             }
-            // Callers can get null here, not an empty sequence.
-            return _cachedNonOnDemandChannels;
+            // An empty sequence, not null, when loading failed or no other channel is eligible.
+            return _cachedNonOnDemandChannels ?? Enumerable.Empty<SubscriptionChannel>();
         }
 
         public async Task<SubscriptionChannel> GetOnDemandChannelAsync()
@@ -104,7 +105,7 @@ namespace Common.Services.Messaging
                 {
                     // FriendlyName is matched without regard to case; the first match wins, and
                     // any other channels with that name are ignored.
-                    _cachedOnDemandChannel = channelList.FirstOrDefault(x => x.FriendlyName.Equals(onDemand, StringComparison.OrdinalIgnoreCase));
+                    _cachedOnDemandChannel = channelList.FirstOrDefault(x => onDemand.Equals(x.FriendlyName, StringComparison.OrdinalIgnoreCase));
                 }
             }
 
@@ -256,7 +257,7 @@ namespace Common.Services.Messaging
 
                     if(!String.IsNullOrWhiteSpace(dateString))
                     {
-                        DateTime cacheDate = DateTime.Parse(dateString);
+                        DateTime cacheDate = DateTime.Parse(dateString, CultureInfo.InvariantCulture);
                         // The cache is fresh while its stored day is no older than seven days
                         // before today, comparing dates only; stored Monday, it is still read the
                         // following Monday and dropped on Tuesday.
@@ -287,10 +288,9 @@ namespace Common.Services.Messaging
                 //store our file contents in the Settings
                 _lowLevelSettingsAgent.SetContainerValue(this.MessageSubscriptionSettingContainerName, this.MessageSubscriptionSettingCacheKeyName, fileContents);
                 
-                // Only the day is stored, and it is written with the current culture's format;
-                // DateTime.Parse in GetSubscriptionFromCache reads it back under the culture
-                // current at that time.
-                _lowLevelSettingsAgent.SetContainerValue(this.MessageSubscriptionSettingContainerName, this.MessageSubscriptionSettingCacheDateKeyName, DateTime.Now.Date.ToString());
+                // Only the day is stored, and it is written with the invariant culture, which
+                // DateTime.Parse in GetSubscriptionFromCache also reads it with.
+                _lowLevelSettingsAgent.SetContainerValue(this.MessageSubscriptionSettingContainerName, this.MessageSubscriptionSettingCacheDateKeyName, DateTime.Now.Date.ToString(CultureInfo.InvariantCulture));
             }
         }
 
