@@ -380,7 +380,7 @@ namespace Common.Model
                 if ( writer != null )
                 {
                     // Writes only the text content; the serializer writes the surrounding element.
-                    writer.WriteString( DateStamp.ToString( MessageDateFormat ) );
+                    writer.WriteString( DateStamp.ToString( MessageDateFormat, CultureInfo.InvariantCulture ) );
                 }
             }
         }

@@ -17,8 +17,7 @@ namespace Common.Services
     {
         private static bool _hasAlreadyMadeDriverRequest = false;
         private static bool _hasAlreadyGotLocaleInformation = false;
-        private bool _isInGetFunction = false;
-        private readonly AutoResetEvent _resetEvent = new AutoResetEvent(false);
+        private readonly SemaphoreSlim _getLock = new SemaphoreSlim(1, 1);
     
         private readonly IMachineInformationAgent _deviceEnumerationMachineInforamtionAgent;
         private readonly IMachineInformationAgent _fileBasedMachineInformationAgent;
@@ -60,13 +59,8 @@ namespace Common.Services
         /// <returns></returns>
         public async Task<MachineInformation> GetSystemInformationAsync(bool greedy)
         {
-            // This wait only serialises callers that see the flag already set; the flag is not
-            // read and written atomically, so two callers that start together can both proceed.
-            if (_isInGetFunction)
-            {
-                _resetEvent.WaitOne();
-            }
-            _isInGetFunction = true;
+            // One call at a time; a later caller awaits its turn without holding its thread.
+            await _getLock.WaitAsync();
 
             try
             {
@@ -76,7 +70,7 @@ namespace Common.Services
                 var hasChanged = false;
 
                 // first check the cached version of the machine information
-                if (_machineInformation == null)
+                if (_machineInformation == null && _fileBasedMachineInformationAgent != null)
                 {
                     _machineInformation = await _fileBasedMachineInformationAgent.GetMachineInformationAsync();
                     hasChanged = true;
@@ -169,7 +163,7 @@ namespace Common.Services
 
                 // The file is rewritten only when something was loaded, merged or changed, which
                 // avoids a save on every cached call.
-                if(hasChanged && _machineInformation != null)
+                if(hasChanged && _machineInformation != null && _fileBasedMachineInformationAgent != null)
                 {
                     await _fileBasedMachineInformationAgent.SaveMachineInformationAsync(_machineInformation);
                 }
@@ -181,10 +175,9 @@ namespace Common.Services
                 Logger.Log(LogSeverity.Exception, "Exception while trying to retrieve system information", exception);
             }
 
-            // The flag is cleared and waiters released after the catch, so a failed call does not
-            // leave later callers blocked.
-            _isInGetFunction = false;
-            _resetEvent.Set();
+            // The next caller is let in after the catch, so a failed call does not leave later
+            // callers blocked.
+            _getLock.Release();
 
             // Never returns null; defaults are returned when nothing could be loaded.
             return _machineInformation ?? GetDefaultValues();

@@ -59,6 +59,25 @@ namespace Common.Tests
             return new MachineInformationFileAgent(new StorageFolderWrapper(ApplicationData.Current.LocalFolder));
         }
 
+        /// <summary>
+        /// A saved-file source whose load ends when the test completes it.
+        /// </summary>
+        private sealed class PendingFileAgent : IMachineInformationAgent
+        {
+            public TaskCompletionSource<MachineInformation> Load = new TaskCompletionSource<MachineInformation>();
+            public int Loads;
+
+            public Task<MachineInformation> GetMachineInformationAsync()
+            {
+                Loads++;
+                return Load.Task;
+            }
+
+            public Task<bool> SaveMachineInformationAsync(MachineInformation machineInformation) => Task.FromResult(true);
+
+            public Task<bool> AreDependenciesPresent() => Task.FromResult(true);
+        }
+
         [Fact]
         public async Task ManagerMergesDriverValuesWithDefaultsRegionAndBrandAndSavesThem()
         {
@@ -145,13 +164,39 @@ namespace Common.Tests
         }
 
         [Fact]
+        public async Task ManagerLetsASecondCallInOnlyAfterTheFirstWithoutHoldingItsThread()
+        {
+            TestHost.StartFresh();
+            PendingFileAgent file = new PendingFileAgent();
+            SystemInformationManager manager = new SystemInformationManager(file, null, null);
+            // An earlier call has ended.
+            file.Load.SetResult(null);
+            await manager.GetSystemInformationAsync();
+            TestHost.ResetSystemInformation();
+            file.Load = new TaskCompletionSource<MachineInformation>();
+
+            // Both calls start on this thread, which then ends the first call's load.
+            Task<MachineInformation> first = manager.GetSystemInformationAsync();
+            Task<MachineInformation> second = manager.GetSystemInformationAsync();
+            Assert.Equal(2, file.Loads);
+            file.Load.SetResult(new MachineInformation { Family = "Think Desk 7", SubBrand = "Desk 7" });
+
+            Assert.Equal("Think Desk 7", (await first).Family);
+            Assert.Equal("Think Desk 7", (await second).Family);
+            Assert.Equal(2, file.Loads);
+        }
+
+        [Fact]
         public async Task FileAgentLoadsPackageMetadataCustomDataAndSavesItWithDefaultsAndDate()
         {
             TestHost.StartFresh();
+            CultureInfo culture = CultureInfo.CurrentCulture;
             try
             {
                 WriteCustomData(Path.Combine(MetadataFolder, "custom.data"), "Meta");
                 WriteCustomData(RootCustomData, "Root");
+                // A calendar other than the Gregorian one.
+                CultureInfo.CurrentCulture = new CultureInfo("th-TH");
 
                 MachineInformation information = await NewFileAgent().GetMachineInformationAsync();
 
@@ -164,6 +209,7 @@ namespace Common.Tests
             }
             finally
             {
+                CultureInfo.CurrentCulture = culture;
                 DeleteCustomData();
             }
         }

@@ -322,12 +322,13 @@ namespace Common.Tests
         public async Task WaitingForThePolicyFileEndsWhenItIsReady()
         {
             TestHost.Start();
-            // The completion source is static and can be set only once in the process.
+            // The completion source is static: it stays set for the rest of the process.
             Task<bool> waiting = Starter.WaitForADXmlFileToBeCreatedBySystemAgentAsync();
 
             Starter.TriggerThatXmlFileIsReady();
 
             Assert.True(await waiting);
+            Starter.TriggerThatXmlFileIsReady();
         }
     }
 }

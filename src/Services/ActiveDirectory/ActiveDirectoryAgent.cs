@@ -184,7 +184,8 @@ namespace Common.Services.ActiveDirectory
             {                
                 foreach (var container in adSettings.Containers)
                 {
-                    if (!string.IsNullOrWhiteSpace(container.Name)
+                    if (locationAwareSetting == null
+                        && !string.IsNullOrWhiteSpace(container.Name)
                         && container.ADSettingsList != null
                         && container.Name.Equals(settingKey.ContainerName, StringComparison.OrdinalIgnoreCase))
                     {
@@ -212,9 +213,8 @@ namespace Common.Services.ActiveDirectory
                                                 Value = (intSetting.Value == 0 ? false : true)
                                             };
 
-                                            // This break leaves only the inner loop. The outer
-                                            // container loop keeps going, so a later matching
-                                            // container can overwrite this result.
+                                            // This break leaves the inner loop, and the outer
+                                            // container loop skips the remaining containers.
                                             break;
                                         }
                                     }

@@ -3,6 +3,7 @@ using Common.Services.Settings;
 using Common.Utilities.Logging;
 using Components.SystemAgentAdapter;
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Windows.Storage;
 
@@ -79,7 +80,7 @@ namespace Common.Services.ActiveDirectory
 
             if (_tcs == null)
             {
-                _tcs = new TaskCompletionSource<int>();
+                Interlocked.CompareExchange(ref _tcs, new TaskCompletionSource<int>(), null);
             }
 
             Task delay = Task.Delay(_MaxTimeToWaitForService);
@@ -104,12 +105,12 @@ namespace Common.Services.ActiveDirectory
         {
             if (_tcs == null)
             {
-                _tcs = new TaskCompletionSource<int>();
+                Interlocked.CompareExchange(ref _tcs, new TaskCompletionSource<int>(), null);
             }
 
-            // SetResult throws InvalidOperationException if called a second time, because the
-            // source is never reset.
-            _tcs.SetResult(0);
+            // The source is never reset, so a second trigger finds it already set and changes
+            // nothing.
+            _tcs.TrySetResult(0);
         }
 
         /// <summary>

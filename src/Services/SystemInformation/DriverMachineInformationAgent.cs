@@ -11,13 +11,12 @@ namespace Common.Services.SystemInformation
     public class DriverMachineInformationAgent : IMachineInformationAgent
     {
         /// <summary>
-        /// The flag and event are meant to make concurrent callers wait until the first load
+        /// Signalled while no load runs, so concurrent callers wait until the first load
         /// finishes.
         /// </summary>
-        private bool _isGettingInfo;
+        AutoResetEvent _resetEvent = new AutoResetEvent(true);
 
         private MachineInformation _cachedMachineInformation;
-        AutoResetEvent _resetEvent = new AutoResetEvent(false);
 
         readonly CUMDFAdapterInf _productInfoAdaptor;
 
@@ -32,22 +31,23 @@ namespace Common.Services.SystemInformation
         /// </summary>
         public Task<MachineInformation> GetMachineInformationAsync()
         {
-            if(_isGettingInfo)
+            //wait for the other event to complete.
+            _resetEvent.WaitOne();
+            try
             {
-                //wait for the other event to complete.
-                _resetEvent.WaitOne();
-
+                // Only a successful non-null load is cached; a null result from a failing driver is
+                // retried on the next call.
+                if (_cachedMachineInformation == null)
+                {
+                    _cachedMachineInformation = LoadHardwareInformation();
+                }
             }
-            _isGettingInfo = true;
-            // Only a successful non-null load is cached; a null result from a failing driver is
-            // retried on the next call.
-            if (_cachedMachineInformation == null)
+            finally
             {
-                _cachedMachineInformation = LoadHardwareInformation();
+                // The event auto-resets, so each Set releases only one waiting caller, also after
+                // a failed load.
+                _resetEvent.Set();
             }
-            _isGettingInfo = false;
-            // The event auto-resets, so each Set releases only one waiting caller.
-            _resetEvent.Set();
             return Task.FromResult(_cachedMachineInformation);
 
         }

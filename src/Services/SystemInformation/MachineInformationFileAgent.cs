@@ -21,11 +21,10 @@ namespace Common.Services.SystemInformation
         /// </summary>
         private static MachineInformation _cachedMachineInformation = null;
         private static readonly string cachedSystemInfoFilename = "MachineInformation.xml";
-        private bool _isInWriteFunction;
         private IStorageFolderWrapper _storageFolder;
         private IStorageFolderWrapper _installationFolder;
 
-        private readonly AutoResetEvent _resetEvent = new AutoResetEvent(false);
+        private readonly SemaphoreSlim _writeLock = new SemaphoreSlim(1, 1);
 
         public MachineInformationFileAgent()
         {
@@ -103,17 +102,12 @@ namespace Common.Services.SystemInformation
         }
 
         /// <summary>
-        /// A caller arriving while another write is in progress blocks its thread until that write
-        /// signals. Each Set releases only one waiter.
+        /// A caller arriving while another write is in progress awaits that write, without holding
+        /// its thread. Each Release lets in only one waiter.
         /// </summary>
         public async Task<bool> SaveMachineInformationAsync(MachineInformation machineInformation)
         {
-            if (_isInWriteFunction)
-            {
-                _resetEvent.WaitOne();
-            }
-
-            _isInWriteFunction = true;
+            await _writeLock.WaitAsync();
 
             bool successfulWrite = false;
 
@@ -129,8 +123,7 @@ namespace Common.Services.SystemInformation
                 _cachedMachineInformation = machineInformation;
             }
 
-            _isInWriteFunction = false;
-            _resetEvent.Set();
+            _writeLock.Release();
 
             return successfulWrite;
         }
