@@ -357,10 +357,11 @@ namespace Common.Model
                 if ( reader != null )
                 {
                     string dateValue = string.Empty;
+                    bool isEmptyElement = reader.IsEmptyElement;
                     reader.ReadStartElement();
 
                     // An empty or missing element leaves DateStamp unchanged rather than failing.
-                    if ( !reader.IsEmptyElement )
+                    if ( !isEmptyElement )
                     {
                         reader.MoveToContent();
                         dateValue = reader.ReadContentAsString();
