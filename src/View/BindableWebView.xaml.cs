@@ -93,8 +93,9 @@ namespace Common.View
             {
                 // Load the source uri.
                 bindableWebView.WebView.Navigate(new Uri(bindableWebView.SourceUrl));
-                // Subscribed on each change and removed in WebViewLoadCompleted, so two changes
-                // before the first load finishes attach two handlers.
+                // Subscribed on each change and removed in WebViewLoadCompleted; a handler still
+                // attached from an earlier change is removed first, so only one is ever attached.
+                bindableWebView.WebView.LoadCompleted -= bindableWebView.WebViewLoadCompleted;
                 bindableWebView.WebView.LoadCompleted += bindableWebView.WebViewLoadCompleted;
 
                 // Hide the web page until it is loaded.

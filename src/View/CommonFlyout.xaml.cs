@@ -25,17 +25,22 @@ namespace Common.View
         }
 
         /// <summary>
-        /// Each change adds the new content to the grid without removing the previous child, so
-        /// setting FlyoutContent twice leaves both elements in ContentGrid.
+        /// Each change takes the previous content out of the grid and adds the new one, so
+        /// ContentGrid holds only the current FlyoutContent; null leaves it empty.
         /// </summary>
         private static void ContentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
             var contentFlyout = dependencyObject as CommonFlyout;
             if (contentFlyout != null)
             {
+                contentFlyout.ContentGrid.Children.Remove(args.OldValue as FrameworkElement);
+
                 // The element is parented here, so it must not already belong to another panel
                 // when assigned.
-                contentFlyout.ContentGrid.Children.Add(contentFlyout.FlyoutContent);
+                if (contentFlyout.FlyoutContent != null)
+                {
+                    contentFlyout.ContentGrid.Children.Add(contentFlyout.FlyoutContent);
+                }
             }
         }
 
@@ -51,6 +56,6 @@ namespace Common.View
         /// </summary>
         private static DependencyProperty FlyoutContentProperty =
             DependencyProperty.Register("FlyoutContent", typeof(FrameworkElement), typeof(CommonFlyout),
-            new PropertyMetadata("", ContentChanged));
+            new PropertyMetadata(null, ContentChanged));
     }
 }

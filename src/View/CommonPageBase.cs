@@ -376,7 +376,7 @@ namespace Common.View
                 SnappedNonScrollingGrid.Children.Remove(PageContent);
                 SnappedNonScrollingGrid.Visibility = Visibility.Collapsed;
 
-                if (!ContentGrid.Children.Contains(PageContent))
+                if (PageContent != null && !ContentGrid.Children.Contains(PageContent))
                 {
                     ContentGrid.Children.Add(PageContent);
                 }
@@ -425,7 +425,7 @@ namespace Common.View
                 SnappedNonScrollingGrid.Children.Remove(PageContent);
                 SnappedNonScrollingGrid.Visibility = Visibility.Collapsed;
 
-                if (!ContentGrid.Children.Contains(PageContent))
+                if (PageContent != null && !ContentGrid.Children.Contains(PageContent))
                 {
                     ContentGrid.Children.Add(PageContent);
                 }
@@ -451,6 +451,8 @@ namespace Common.View
 
             PageTitleText.Style = Application.Current.Resources["PageHeaderTextStyle"] as Style;
             PageTitleText.FontSize = 26;
+            // Snapped narrows the title to 200, so the portrait switch widens it again.
+            PageTitleText.MaxWidth = 1366;
 
             PageTitleImage.Width = 60;
             PageTitleImage.Height = 60;
@@ -478,7 +480,7 @@ namespace Common.View
 
                 // Guards against adding the element twice when the snapped state is entered again
                 // while the content is already there.
-                if (!SnappedNonScrollingGrid.Children.Contains(PageContent))
+                if (PageContent != null && !SnappedNonScrollingGrid.Children.Contains(PageContent))
                 {
                     SnappedNonScrollingGrid.Children.Add(PageContent);
                 }
@@ -572,10 +574,11 @@ namespace Common.View
         #region Event Listeners
 
         /// <summary>
-        /// Runs whenever PageContent is set and adds the new element to ContentGrid, so the content
-        /// always starts in the scrolling layout. The layout switches later move this same element
-        /// between ContentGrid and SnappedNonScrollingGrid. A UIElement can have only one parent,
-        /// so it must leave one grid before it joins the other.
+        /// Runs whenever PageContent is set: the previous element leaves its grid and the new one
+        /// joins ContentGrid, or SnappedNonScrollingGrid while that layout is showing; null
+        /// leaves the grid empty. The layout switches later move this same element between
+        /// ContentGrid and SnappedNonScrollingGrid. A UIElement can have only one parent, so it
+        /// must leave one grid before it joins the other.
         /// </summary>
         private static void PageContentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
@@ -583,13 +586,19 @@ namespace Common.View
 
             if (topHubPage != null)
             {
-                topHubPage.ContentGrid.Children.Add(topHubPage.PageContent);
+                Grid grid = topHubPage.SnappedNonScrollingGrid.Visibility == Visibility.Visible ? topHubPage.SnappedNonScrollingGrid : topHubPage.ContentGrid;
+                grid.Children.Remove(args.OldValue as FrameworkElement);
+                if (topHubPage.PageContent != null)
+                {
+                    grid.Children.Add(topHubPage.PageContent);
+                }
             }
         }
 
         /// <summary>
-        /// Adds each assigned flyout element to FlyoutGrid. FlyoutGrid is added to LayoutRoot last,
-        /// so the flyout draws above the other layers.
+        /// Puts each assigned flyout element in FlyoutGrid in place of the previous one; null
+        /// leaves FlyoutGrid empty. FlyoutGrid is added to LayoutRoot last, so the flyout draws
+        /// above the other layers.
         /// </summary>
         private static void FlyoutContentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
@@ -597,7 +606,11 @@ namespace Common.View
 
             if (topHubPage != null)
             {
-                topHubPage.FlyoutGrid.Children.Add(topHubPage.FlyoutContent);
+                topHubPage.FlyoutGrid.Children.Remove(args.OldValue as FrameworkElement);
+                if (topHubPage.FlyoutContent != null)
+                {
+                    topHubPage.FlyoutGrid.Children.Add(topHubPage.FlyoutContent);
+                }
             }
         }
 

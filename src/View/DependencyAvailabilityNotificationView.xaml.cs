@@ -32,8 +32,9 @@ namespace Common.View
             #region Static
 
             /// <summary>
-            /// Null until the first check finishes; afterwards it holds the result for all
-            /// instances, so the request is made at most once per successful completion.
+            /// Null until a check gets an answer; afterwards it holds the result for all
+            /// instances. A check made offline or ending in an exception leaves it null, so a
+            /// later instance asks again.
             /// </summary>
             private static bool? _showDependencyEnabled;
             
@@ -124,6 +125,9 @@ namespace Common.View
                             // Enable if able to see the dependency has a show indicator
                             enabled = true;
                         }
+
+                        // Cache value
+                        _showDependencyEnabled = enabled;
                     }
 
                     // Visibility is only ever set to Visible here, never collapsed, so a disabled
@@ -137,9 +141,6 @@ namespace Common.View
                 {
                     //Do not enable on exception, preserving default behavior
                 }
-
-                // Cache value
-                _showDependencyEnabled = enabled;
             }
             #endregion
         }

@@ -28,7 +28,7 @@ namespace Common.View
             typeof(FrameworkElement),
             typeof(SolidColorGridItem),
             new PropertyMetadata(
-                "",
+                null,
                 new PropertyChangedCallback(ContentChanged)));
 
         private static readonly DependencyProperty BackgroundColorProperty = DependencyProperty.Register(
@@ -36,7 +36,7 @@ namespace Common.View
             typeof(SolidColorBrush),
             typeof(SolidColorGridItem),
             new PropertyMetadata(
-                "",
+                null,
                 new PropertyChangedCallback(BackgroundColorChanged)));
 
         #region Properties
@@ -62,8 +62,8 @@ namespace Common.View
         #endregion Properties
 
         /// <summary>
-        /// Each change adds the current GridContent to LayoutRoot's children, and earlier values
-        /// are not removed here.
+        /// Each change takes the previous GridContent out of LayoutRoot's children and adds the
+        /// current one; null leaves LayoutRoot empty.
         /// </summary>
         private static void ContentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
@@ -72,7 +72,11 @@ namespace Common.View
             if (null != ctrl)
             {
                 // Runs only when the target is a SolidColorGridItem; other objects are ignored.
-                ctrl.LayoutRoot.Children.Add(ctrl.GridContent);
+                ctrl.LayoutRoot.Children.Remove(args.OldValue as FrameworkElement);
+                if (null != ctrl.GridContent)
+                {
+                    ctrl.LayoutRoot.Children.Add(ctrl.GridContent);
+                }
             }
         }
 

@@ -32,14 +32,14 @@ namespace Common.View
         private static readonly DependencyProperty TopContentProperty = DependencyProperty.Register(
             "TopContent",
             typeof(FrameworkElement),
-            typeof(TwoToneGridItem),
+            typeof(SwappedTwoToneGridItem),
             new PropertyMetadata(
-                "",
+                null,
                 new PropertyChangedCallback(TopContentChanged)));
 
         /// <summary>
-        /// Each change adds the current TopContent to TopGrid's children, and earlier values are
-        /// not removed here.
+        /// Each change takes the previous TopContent out of TopGrid's children and adds the
+        /// current one; null leaves TopGrid empty.
         /// </summary>
         private static void TopContentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
@@ -49,7 +49,11 @@ namespace Common.View
             {
                 // Runs only when the target is this control type; any other DependencyObject is
                 // ignored.
-                ctrl.TopGrid.Children.Add(ctrl.TopContent);
+                ctrl.TopGrid.Children.Remove(args.OldValue as FrameworkElement);
+                if (null != ctrl.TopContent)
+                {
+                    ctrl.TopGrid.Children.Add(ctrl.TopContent);
+                }
             }
         }
 
@@ -60,14 +64,14 @@ namespace Common.View
         private static readonly DependencyProperty BottomContentProperty = DependencyProperty.Register(
             "BottomContent",
             typeof(FrameworkElement),
-            typeof(TwoToneGridItem),
+            typeof(SwappedTwoToneGridItem),
             new PropertyMetadata(
-                "",
+                null,
                 new PropertyChangedCallback(BottomContentChanged)));
 
         /// <summary>
-        /// Each change adds the current BottomContent to BottomGrid's children, and earlier values
-        /// are not removed here.
+        /// Each change takes the previous BottomContent out of BottomGrid's children and adds the
+        /// current one; null leaves BottomGrid empty.
         /// </summary>
         private static void BottomContentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
@@ -75,7 +79,11 @@ namespace Common.View
 
             if (null != ctrl)
             {
-                ctrl.BottomGrid.Children.Add(ctrl.BottomContent);
+                ctrl.BottomGrid.Children.Remove(args.OldValue as FrameworkElement);
+                if (null != ctrl.BottomContent)
+                {
+                    ctrl.BottomGrid.Children.Add(ctrl.BottomContent);
+                }
             }
         }
 

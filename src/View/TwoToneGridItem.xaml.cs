@@ -34,12 +34,12 @@ namespace Common.View
             typeof(FrameworkElement),
             typeof(TwoToneGridItem),
             new PropertyMetadata(
-                "",
+                null,
                 new PropertyChangedCallback(TopContentChanged)));
 
         /// <summary>
-        /// Each change adds the current TopContent to TopGrid's children, and earlier values are
-        /// not removed here.
+        /// Each change takes the previous TopContent out of TopGrid's children and adds the
+        /// current one; null leaves TopGrid empty.
         /// </summary>
         private static void TopContentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
@@ -48,7 +48,11 @@ namespace Common.View
             if (null != ctrl)
             {
                 // Runs only when the target is a TwoToneGridItem; other objects are ignored.
-                ctrl.TopGrid.Children.Add(ctrl.TopContent);
+                ctrl.TopGrid.Children.Remove(args.OldValue as FrameworkElement);
+                if (null != ctrl.TopContent)
+                {
+                    ctrl.TopGrid.Children.Add(ctrl.TopContent);
+                }
             }
         }
 
@@ -61,12 +65,12 @@ namespace Common.View
             typeof(FrameworkElement),
             typeof(TwoToneGridItem),
             new PropertyMetadata(
-                "",
+                null,
                 new PropertyChangedCallback(BottomContentChanged)));
 
         /// <summary>
-        /// Each change adds the current BottomContent to BottomGrid's children, and earlier values
-        /// are not removed here.
+        /// Each change takes the previous BottomContent out of BottomGrid's children and adds the
+        /// current one; null leaves BottomGrid empty.
         /// </summary>
         private static void BottomContentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
@@ -74,7 +78,11 @@ namespace Common.View
 
             if (null != ctrl)
             {
-                ctrl.BottomGrid.Children.Add(ctrl.BottomContent);
+                ctrl.BottomGrid.Children.Remove(args.OldValue as FrameworkElement);
+                if (null != ctrl.BottomContent)
+                {
+                    ctrl.BottomGrid.Children.Add(ctrl.BottomContent);
+                }
             }
         }
 
@@ -87,7 +95,7 @@ namespace Common.View
             typeof(SolidColorBrush),
             typeof(TwoToneGridItem),
             new PropertyMetadata(
-                "",
+                null,
                 new PropertyChangedCallback(TopColorChanged)));
 
         /// <summary>
@@ -113,7 +121,7 @@ namespace Common.View
             typeof(SolidColorBrush),
             typeof(TwoToneGridItem),
             new PropertyMetadata(
-                "",
+                null,
                 new PropertyChangedCallback(BottomColorChanged)));
 
         /// <summary>

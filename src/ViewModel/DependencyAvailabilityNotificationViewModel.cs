@@ -194,9 +194,9 @@ public DependencyAvailabilityNotificationViewModel(ISystemInformationManager sys
          }
          if (mchnInfo != null)
          {
-             // No property change is raised here, so IsVisible is only re-read by bindings when
-             // its setter raises a change.
+             // IsVisible depends on the brand, so bindings are told to read it again.
              _brand = mchnInfo.Brand;
+             RaisePropertyChanged(() => IsVisible);
          }
      }
      catch (Exception ex)

@@ -45,6 +45,7 @@ namespace Common.ViewModel
         private readonly ProductInformationPopupViewModel _productInformationPopupViewModel;
 
         private int _numberOfApplicableSections;
+        private bool _isSavingItemOrder;
         /// <summary>
         /// Creates an instance of the <see cref="HubViewModel"/> class
         /// </summary>
@@ -250,10 +251,13 @@ namespace Common.ViewModel
                     }
                 }
 
-                // Subscribed only when the list was empty on entry, so each reload after a clear
-                // adds another handler; every add, remove or move then rewrites HubIndex for all
-                // tiles, which is what persists the user's order.
-                ObservableCovers.CollectionChanged += (sender, args) => { SaveItemOrder(); };
+                // Subscribed once, on the first fill of the empty list; every add, remove or move
+                // then rewrites HubIndex for all tiles, which is what persists the user's order.
+                if (!_isSavingItemOrder)
+                {
+                    _isSavingItemOrder = true;
+                    ObservableCovers.CollectionChanged += (sender, args) => { SaveItemOrder(); };
+                }
             }
 
             return true;

@@ -112,11 +112,13 @@ namespace Common.Tests
                 new XmlSerializer(typeof(EvritraSettings)).Serialize(file, policy);
             }
             Assert.True(await services.ActiveDirectory.RefreshSettingsAsync());
-            new CommonSettingsContent();
+            CommonSettingsContent content = new CommonSettingsContent();
 
             ApplicationSettingsPopup popup = Choose(ShowPane()[1]);
 
             Assert.False(Assert.IsType<MainSettingsContent>(Page(popup)).IsEnabled);
+            await content.ShowAbout();
+            await content.ShowSettings();
         }
 
         [Fact]
@@ -164,13 +166,13 @@ namespace Common.Tests
             Assert.Equal("Version 1.0", viewModel.AppVersionText);
             Assert.Equal(new Uri("ms-appx:///Assets/SettingsLogo.png"), viewModel.ApplicationLogo);
 
+            viewModel.AllowUsageStats = true;
+            Assert.True(services.Settings.Get(UsageKey).AsBool());
+            Assert.Empty(services.Metrics.Events);
             viewModel.AllowUsageStats = false;
             Assert.Equal(SettingLocation.AppSetting, services.Settings.Get(UsageKey).Location);
             Assert.False(services.Settings.Get(UsageKey).AsBool());
             Assert.Equal("OptOutOfData", Assert.Single(services.Metrics.Events).Name);
-            viewModel.AllowUsageStats = true;
-            Assert.True(services.Settings.Get(UsageKey).AsBool());
-            Assert.Single(services.Metrics.Events);
 
             await viewModel.NavigateToHelpSite();
             Assert.Equal(new Uri("http://www.vendor.example"), Launcher.LaunchedUris.Last());

@@ -9,6 +9,7 @@ using Common.Model;
 using Common.Services;
 using Common.Services.ServiceLocator;
 using Common.Services.Settings;
+using Common.Services.SystemInformation;
 using Common.Utilities.Converters;
 using Common.View;
 using Common.View.SettingsCharmViews;
@@ -75,6 +76,22 @@ namespace Common.Tests
             public NonScrollingSnappedPage()
             {
                 UseSnappedScrollView = false;
+            }
+        }
+
+        /// <summary>Machine information that arrives only when the test gives it.</summary>
+        private sealed class LateSystemInformation : ISystemInformationManager
+        {
+            public readonly TaskCompletionSource<MachineInformation> Answer = new TaskCompletionSource<MachineInformation>();
+
+            public Task<MachineInformation> GetSystemInformationAsync()
+            {
+                return Answer.Task;
+            }
+
+            public Task<MachineInformation> GetSystemInformationAsync(bool greedy)
+            {
+                return Answer.Task;
             }
         }
 
@@ -189,6 +206,16 @@ namespace Common.Tests
             Assert.Equal(Colors.Transparent, ((SolidColorBrush)header.Background).Color);
             Assert.Equal(1366, title.MaxWidth);
             Assert.Equal(ClockState.Active, landscape.GetCurrentState());
+
+            Grid otherContent = new Grid(), otherFlyout = new Grid();
+            page.PageContent = otherContent;
+            page.FlyoutContent = otherFlyout;
+            Assert.Same(otherContent, Assert.Single(grid.Children));
+            Assert.Same(otherFlyout, Assert.Single(Ui.Part<Grid>(page, "FlyoutGrid").Children));
+            page.PageContent = null;
+            page.FlyoutContent = null;
+            Assert.Empty(grid.Children);
+            Assert.Empty(Ui.Part<Grid>(page, "FlyoutGrid").Children);
         }
 
         [Fact]
@@ -218,6 +245,15 @@ namespace Common.Tests
             Window.Current.SetSize(768, 1366);
             Assert.Same(grid, content.Parent);
             Assert.Equal(Visibility.Visible, scroller.Visibility);
+
+            Window.Current.SetSize(320, 768);
+            Grid other = new Grid();
+            page.PageContent = other;
+            Assert.Same(other, Assert.Single(snappedGrid.Children));
+            page.PageContent = null;
+            Window.Current.SetSize(1366, 768);
+            Assert.Empty(snappedGrid.Children);
+            Assert.Empty(grid.Children);
         }
 
         [Fact]
@@ -286,6 +322,11 @@ namespace Common.Tests
             StartHost();
             CommonFlyout flyout = new CommonFlyout { FlyoutContent = new Grid() };
             Assert.Same(flyout.FindName("ContentGrid"), flyout.FlyoutContent.Parent);
+            Grid flyoutGrid = (Grid)flyout.FindName("ContentGrid"), second = new Grid();
+            flyout.FlyoutContent = second;
+            Assert.Same(second, Assert.Single(flyoutGrid.Children));
+            flyout.FlyoutContent = null;
+            Assert.Empty(flyoutGrid.Children);
 
             SolidColorBrush red = new SolidColorBrush(Color.FromArgb(255, 255, 0, 0)), blue = new SolidColorBrush(Color.FromArgb(255, 0, 0, 255));
             TwoToneGridItem twoTone = new TwoToneGridItem { TopContent = new Grid(), BottomContent = new Grid(), TopColor = red, BottomColor = blue };
@@ -294,10 +335,16 @@ namespace Common.Tests
             Assert.Same(bottom, twoTone.BottomContent.Parent);
             Assert.Same(red, top.Background);
             Assert.Same(blue, bottom.Background);
+            twoTone.TopContent = twoTone.BottomContent = null;
+            Assert.Empty(top.Children);
+            Assert.Empty(bottom.Children);
 
             SwappedTwoToneGridItem swapped = new SwappedTwoToneGridItem { TopContent = new Grid(), BottomContent = new Grid() };
             Assert.Same(swapped.FindName("TopGrid"), swapped.TopContent.Parent);
             Assert.Same(swapped.FindName("BottomGrid"), swapped.BottomContent.Parent);
+            swapped.TopContent = swapped.BottomContent = null;
+            Assert.Empty(Ui.Part<Grid>(swapped, "TopGrid").Children);
+            Assert.Empty(Ui.Part<Grid>(swapped, "BottomGrid").Children);
 
             SolidColorGridItem solid = new SolidColorGridItem { GridContent = new Grid(), BackgroundColor = red };
             Grid layoutRoot = Ui.Part<Grid>(solid, "LayoutRoot");
@@ -401,6 +448,14 @@ namespace Common.Tests
                     view = await notice(new Dictionary<string, string> { { "product_version", "Idea Slate 3" } });
                     Assert.Equal(Visibility.Visible, Ui.Part<Grid>(view, "VisibilityContainer").Visibility);
                     Assert.Equal(Visibility.Collapsed, Ui.Find<StackPanel>(view).Single().Visibility);
+
+                    // The brand may be known only after the view has bound to the view model.
+                    LateSystemInformation late = new LateSystemInformation();
+                    ServiceManager.GetInstance().RegisterInstance<IDependencyAvailabilityNotificationViewModel>(
+                        new DependencyAvailabilityNotificationViewModel(late, new DriverMachineInformationAgent()));
+                    StackPanel shown = Ui.Find<StackPanel>(new DependencyAvailabilityNotificationView()).Single();
+                    late.Answer.SetResult(new MachineInformation { Brand = BrandType.Think });
+                    Assert.True(await Until(() => shown.Visibility == Visibility.Visible));
 
                     // The driver's serial number means the component is there.
                     view = await notice(new Dictionary<string, string> { { "product_version", "Think Desk 7" }, { "product_serial", "EV0ABCDE" } });

@@ -76,9 +76,8 @@ namespace Common.View.SettingsCharmViews
         {
             m_popup.SetPageTitle(m_resLoader.GetString("Common_About"));
             m_popup.DisplayControl(m_aboutContent);
-            // Returns null rather than a completed task, so a caller that awaits the result gets a
-            // NullReferenceException.
-            return null;
+            // The page is shown synchronously, so the returned task is already complete.
+            return Task.FromResult(true);
         }
 
         private void HandlePrivacy(object sender, RoutedEventArgs e)
@@ -118,8 +117,8 @@ namespace Common.View.SettingsCharmViews
             //e.g. User may have opted out, causing all background tasks to be unregistered, but the setting 
             //will not update until updated here
             m_viewModel.UpdateToLatestUsageSetting();
-            // Returns null rather than a Task, like ShowAbout.
-            return null;
+            // A completed task, like ShowAbout.
+            return Task.FromResult(true);
         }
     }
 }

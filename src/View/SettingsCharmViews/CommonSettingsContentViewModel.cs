@@ -39,10 +39,10 @@ namespace Common.View.SettingsCharmViews
         private IApplicationInformation _applicationInformation;
         
         /// <summary>
-        /// Starts true while the stored default is false; UpdateToLatestUsageSetting brings it into
-        /// line with the stored value.
+        /// Starts as the stored value; UpdateToLatestUsageSetting brings it into line with the
+        /// stored value again.
         /// </summary>
-        private bool mb_allowUsageStats = true;
+        private bool mb_allowUsageStats;
 
         /// <summary>
         /// applicationInfoProvider is not used; the application information is resolved from the
@@ -57,6 +57,7 @@ namespace Common.View.SettingsCharmViews
             }
 
             m_settingsManager = settingsManager;
+            mb_allowUsageStats = m_settingsManager.Get(MainSettingsSectionSettings.AllowUsageStats).AsBool();
             _applicationInformation = ServiceManager.GetInstance().Resolve<Model.IApplicationInformation>();
         }
 

@@ -26,20 +26,25 @@ namespace Windows.UI.Xaml
 
     public sealed class DependencyPropertyChangedEventArgs
     {
-        internal DependencyPropertyChangedEventArgs(object newValue)
+        internal DependencyPropertyChangedEventArgs(object oldValue, object newValue)
         {
+            OldValue = oldValue;
             NewValue = newValue;
         }
+
+        public object OldValue { get; private set; }
 
         public object NewValue { get; private set; }
     }
 
     /// <summary>
-    /// A property key. Nothing is validated: a default of another type than the property's, and a
-    /// name registered twice for the same owner, are both accepted, as in Windows.
+    /// A property key. As in Windows, Register refuses a default of another type than the
+    /// property's, and a name registered twice for the same owner.
     /// </summary>
     public sealed class DependencyProperty
     {
+        private static readonly HashSet<string> registered = new HashSet<string>();
+
         private readonly PropertyMetadata metadata;
 
         private DependencyProperty(string name, Type propertyType, PropertyMetadata metadata)
@@ -68,6 +73,19 @@ namespace Windows.UI.Xaml
 
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata)
         {
+            if (typeMetadata != null && typeMetadata.DefaultValue != null && !propertyType.IsInstanceOfType(typeMetadata.DefaultValue))
+            {
+                throw new ArgumentException("The default value of " + name + " is not a " + propertyType.Name + ".");
+            }
+
+            lock (registered)
+            {
+                if (!registered.Add(ownerType.FullName + "." + name))
+                {
+                    throw new InvalidOperationException(name + " is already registered for " + ownerType.Name + ".");
+                }
+            }
+
             return new DependencyProperty(name, propertyType, typeMetadata);
         }
 
@@ -110,7 +128,7 @@ namespace Windows.UI.Xaml
                 PropertyMetadata metadata = dp.GetMetadata(GetType());
                 if (metadata != null && metadata.PropertyChangedCallback != null)
                 {
-                    metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(value));
+                    metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(oldValue, value));
                 }
 
                 OnValueChanged(dp, oldValue, value);
