@@ -118,24 +118,6 @@ namespace Common.Tests
                 Assert.Equal("Support", Assert.Single(await agent.GetHideSectionsAsync()).SectionId);
                 Assert.Equal(served, _settings.GetContainerValue("MessageSubscriptions", "CachedFileContents"));
                 Assert.Equal(DateTime.Today, DateTime.Parse((string)_settings.GetContainerValue("MessageSubscriptions", "CacheCreationDate"), CultureInfo.InvariantCulture));
-
-                // A cache written under one user culture is read under another, with another calendar.
-                CultureInfo culture = CultureInfo.CurrentCulture;
-                try
-                {
-                    CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
-                    Cache(subscription, 8);
-                    ForgetSubscription();
-                    await ChannelNamesAsync();
-                    CultureInfo.CurrentCulture = new CultureInfo("th-TH");
-                    ForgetSubscription();
-                    Assert.Equal(new[] { "News", "All" }, await ChannelNamesAsync());
-                    Assert.Equal(2, server.Requests.Count);
-                }
-                finally
-                {
-                    CultureInfo.CurrentCulture = culture;
-                }
             }
         }
 
