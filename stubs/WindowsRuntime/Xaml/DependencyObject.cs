@@ -43,7 +43,7 @@ namespace Windows.UI.Xaml
     /// </summary>
     public sealed class DependencyProperty
     {
-        private static readonly HashSet<string> registered = new HashSet<string>();
+        private static readonly HashSet<string> s_registered = new HashSet<string>();
 
         private readonly PropertyMetadata metadata;
 
@@ -78,9 +78,9 @@ namespace Windows.UI.Xaml
                 throw new ArgumentException("The default value of " + name + " is not a " + propertyType.Name + ".");
             }
 
-            lock (registered)
+            lock (s_registered)
             {
-                if (!registered.Add(ownerType.FullName + "." + name))
+                if (!s_registered.Add(ownerType.FullName + "." + name))
                 {
                     throw new InvalidOperationException(name + " is already registered for " + ownerType.Name + ".");
                 }
