@@ -72,7 +72,6 @@ namespace Common.Tests
             Assert.Equal(location, value.Location);
         }
 
-        // S1
         [Fact]
         public void GetGivesTheDefaultThenTheSavedSetting()
         {
@@ -119,7 +118,6 @@ namespace Common.Tests
             AssertValue(services.Settings, Key("Typed", typeof(int), 3), 3, SettingLocation.DefaultValue);
         }
 
-        // S2
         [Fact]
         public void DeleteKeyRemovesTheSavedSetting()
         {
@@ -145,7 +143,6 @@ namespace Common.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => services.Settings.DeleteKey(new SettingKey { ContainerName = "Tests", Name = " " }));
         }
 
-        // S3
         [Fact]
         public void SecureStringComesBackOnANewAgent()
         {
@@ -175,7 +172,6 @@ namespace Common.Tests
             Assert.Null(new MetroSettingsAgent().LoadSecureString(key));
         }
 
-        // S4
         [Fact]
         public void ContainerValuesAreKeptBySlashPaths()
         {
@@ -214,7 +210,6 @@ namespace Common.Tests
             Assert.False(agent.DeleteSubContainer("Outer", "Inner"));
         }
 
-        // S5
         [Fact]
         public void TypedReadsGiveTheSavedValue()
         {
@@ -255,7 +250,6 @@ namespace Common.Tests
             Assert.Equal(SettingLocation.None, value.Location);
         }
 
-        // S6
         [Fact]
         public async Task RefreshReadsThePolicyFileButNotARecentOneAgainADoctypeGivesNothingAndWritesAreRefused()
         {
@@ -280,7 +274,6 @@ namespace Common.Tests
             Assert.Throws<NotSupportedException>(() => agent.LoadSecureString(key));
         }
 
-        // S7
         [Fact]
         public async Task RegisterMetroAppRegistersWithTheSystemAgent()
         {
