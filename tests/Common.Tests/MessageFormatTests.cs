@@ -29,14 +29,14 @@ namespace Common.Tests
             EvritraMessage read = SimpleSerializer.Deserialize<EvritraMessage>(xml);
 
             Assert.Contains(">2014-03-05<", xml);
-            Assert.Contains("<![CDATA[" + message.MessageContent.Tile.InnerConetnt + "]]>", xml);
+            Assert.Contains("<![CDATA[" + message.MessageContent.Tile.InnerContent + "]]>", xml);
             Assert.Equal(message.Id, read.Id);
             Assert.Equal(new DateTime(2014, 3, 5), read.DateCreated.DateStamp);
             Assert.Equal(message.DateExpired.DateStamp, read.DateExpired.DateStamp);
             Assert.Equal(MessageType.InAppAdvertisement, read.MessageCategory);
             Assert.Equal(MessagePriority.High, read.Priority);
-            Assert.Equal(message.MessageContent.Tile.InnerConetnt, read.MessageContent.Tile.InnerConetnt);
-            Assert.Equal("<toast/>", read.MessageContent.Toast.InnerConetnt);
+            Assert.Equal(message.MessageContent.Tile.InnerContent, read.MessageContent.Tile.InnerContent);
+            Assert.Equal("<toast/>", read.MessageContent.Toast.InnerContent);
             Assert.Equal(new[] { "Protocol de app:page", "WebAddress  http://example.test/" },
                 read.MessageActionList.Select(a => a.Type + " " + a.Country + " " + a.Command));
             Assert.Equal("Target", read.MessageFilter.Target);

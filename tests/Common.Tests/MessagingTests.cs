@@ -58,7 +58,7 @@ namespace Common.Tests
 
         private static string[] Templates(CDataField content)
         {
-            return XDocument.Parse(content.InnerConetnt).Descendants("binding").Select(b => (string)b.Attribute("template")).ToArray();
+            return XDocument.Parse(content.InnerContent).Descendants("binding").Select(b => (string)b.Attribute("template")).ToArray();
         }
 
         /// <summary>
@@ -265,7 +265,7 @@ namespace Common.Tests
 
             LocalSettingsMessageRepository reread = new LocalSettingsMessageRepository();
             Assert.Equal(3, (await reread.GetAllAsync()).Count());
-            Assert.Equal("<tile>new</tile>", (await reread.GetMessageAsync(first.Id)).MessageContent.Tile.InnerConetnt);
+            Assert.Equal("<tile>new</tile>", (await reread.GetMessageAsync(first.Id)).MessageContent.Tile.InnerContent);
         }
 
         [Fact]
@@ -286,7 +286,7 @@ namespace Common.Tests
             Assert.Equal(SimpleSerializer.Serialize(longMessage), string.Concat(values));
 
             EvritraMessage loaded = Assert.Single(await new LocalSettingsMessageRepository().GetAllAsync());
-            Assert.Equal(longMessage.MessageContent.Tile.InnerConetnt, loaded.MessageContent.Tile.InnerConetnt);
+            Assert.Equal(longMessage.MessageContent.Tile.InnerContent, loaded.MessageContent.Tile.InnerContent);
             Assert.Equal(new[] { longMessage.Id.ToString() }, _settings.GetSubContainers(Repository));
         }
 
@@ -306,7 +306,7 @@ namespace Common.Tests
             Assert.True(File.Exists(Path.Combine(ApplicationData.Current.LocalFolder.Path, "ApplicableMessages", "Messages.xml")));
             SingleFileMessageRepository reread = new SingleFileMessageRepository(new StorageFolderWrapper(ApplicationData.Current.LocalFolder));
             Assert.Single(await reread.GetAllAsync());
-            Assert.Equal("<tile>new</tile>", (await reread.GetMessageAsync(message.Id)).MessageContent.Tile.InnerConetnt);
+            Assert.Equal("<tile>new</tile>", (await reread.GetMessageAsync(message.Id)).MessageContent.Tile.InnerContent);
         }
 
         [Fact]
@@ -435,7 +435,7 @@ namespace Common.Tests
 
                 Assert.Equal(new[] { "B" }, Templates(english.MessageContent.Tile));
                 Assert.Equal(new[] { "D" }, Templates(english.MessageContent.Toast));
-                Assert.Equal("<tile><visual>", badTile.MessageContent.Tile.InnerConetnt);
+                Assert.Equal("<tile><visual>", badTile.MessageContent.Tile.InnerContent);
                 Assert.Equal(new[] { "F" }, Templates(badTile.MessageContent.Toast));
                 Assert.Equal(new[] { "H" }, Templates(chinese.MessageContent.Tile));
             }

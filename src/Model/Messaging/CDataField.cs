@@ -17,7 +17,7 @@ namespace Common.Model.Messaging
         /// </summary>
         public CDataField()
         {
-            this.InnerConetnt = String.Empty;
+            this.InnerContent = String.Empty;
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Common.Model.Messaging
         /// <param name="innerContents">The raw contents that will be stored in a CDATA field</param>
         public CDataField(String innerContents)
         {
-            this.InnerConetnt = innerContents;
+            this.InnerContent = innerContents;
         }
 
         #endregion
@@ -36,7 +36,7 @@ namespace Common.Model.Messaging
         /// <summary>
         /// The contents of the CDATA field
         /// </summary>
-        public String InnerConetnt
+        public String InnerContent
         {
             get;
             set;
@@ -52,7 +52,7 @@ namespace Common.Model.Messaging
         /// <returns>The toString value of the CData field</returns>
         public sealed override string ToString()
         {
-            return InnerConetnt;
+            return InnerContent;
         }
 
 
@@ -69,7 +69,7 @@ namespace Common.Model.Messaging
             {
                 // Written as a CDATA section so that tile and toast XML inside is not escaped.
                 // WriteCData throws if the content contains "]]>".
-                writer.WriteCData(InnerConetnt);
+                writer.WriteCData(InnerContent);
             }
         }
 
@@ -91,7 +91,7 @@ namespace Common.Model.Messaging
                 }
 
                 // An element without text leaves the field empty, not null.
-                this.InnerConetnt = cdataContents;
+                this.InnerContent = cdataContents;
             }
         }
         #endregion

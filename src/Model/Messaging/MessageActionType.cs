@@ -23,7 +23,7 @@ namespace Common.Model.Messaging
 
             public static String Type = "type";
 
-            public static String Lang = "country";
+            public static String Country = "country";
 
             #endregion
         }
@@ -100,7 +100,7 @@ namespace Common.Model.Messaging
             {
                 // Country is always written, even when empty, so every output element carries the
                 // attribute.
-                writer.WriteStartAttribute(AttributeNames.Lang);
+                writer.WriteStartAttribute(AttributeNames.Country);
                 writer.WriteString(Country);
                 writer.WriteEndAttribute();
 
@@ -118,7 +118,7 @@ namespace Common.Model.Messaging
         {
             if (reader != null)
             {
-                reader.MoveToAttribute(AttributeNames.Lang);
+                reader.MoveToAttribute(AttributeNames.Country);
                 Country = reader.ReadContentAsString();
 
                 reader.MoveToAttribute(AttributeNames.Type);

@@ -97,11 +97,11 @@ namespace Common.Model.Messaging
                 try
                 {
                     String innerContent = reader.ReadContentAsString();
-                    MachineInformation.BrandType temp;
-                    // A name that does not parse leaves temp at the enum's zero value, and that
+                    MachineInformation.BrandType brand;
+                    // A name that does not parse leaves brand at the enum's zero value, and that
                     // value is still assigned.
-                    Enum.TryParse(innerContent, true, out temp);
-                    this.Value = temp;
+                    Enum.TryParse(innerContent, true, out brand);
+                    this.Value = brand;
                 }
                 catch (Exception)
                 {

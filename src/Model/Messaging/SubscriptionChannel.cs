@@ -136,9 +136,9 @@ namespace Common.Model.Messaging
                 try
                 {
                     String brandString = reader.ReadContentAsString();
-                    MachineInformation.BrandType tempEnum;
-                    Enum.TryParse(brandString, true, out tempEnum);
-                    this.Brand = tempEnum;
+                    MachineInformation.BrandType brand;
+                    Enum.TryParse(brandString, true, out brand);
+                    this.Brand = brand;
                 }
                 catch (Exception)
                 {

@@ -211,8 +211,8 @@ namespace Common.Services.Messaging
             {
                 XmlDocument tileXmlDocument = null;
                 XmlDocument toastXmlDocument = null;
-                string tileXmlString = message.MessageContent.Tile != null ? message.MessageContent.Tile.InnerConetnt : null;
-                string toastXmlString = message.MessageContent.Toast != null ? message.MessageContent.Toast.InnerConetnt : null;
+                string tileXmlString = message.MessageContent.Tile != null ? message.MessageContent.Tile.InnerContent : null;
+                string toastXmlString = message.MessageContent.Toast != null ? message.MessageContent.Toast.InnerContent : null;
 
                 try
                 {
@@ -225,7 +225,7 @@ namespace Common.Services.Messaging
 
                         // Only written back after a successful load and filter, so invalid XML is
                         // kept as received.
-                        message.MessageContent.Tile.InnerConetnt = tileXmlString;
+                        message.MessageContent.Tile.InnerContent = tileXmlString;
                     }
                 }
                 catch (Exception exTile)
@@ -242,7 +242,7 @@ namespace Common.Services.Messaging
                         XmlDocument toastXmlDocuemnt_LanguageFixed = FilterBindingsByLanguage(toastXmlDocument, "toast");
                         toastXmlString = toastXmlDocuemnt_LanguageFixed.GetXml();
 
-                        message.MessageContent.Toast.InnerConetnt = toastXmlString;
+                        message.MessageContent.Toast.InnerContent = toastXmlString;
                     }
 
                 }
