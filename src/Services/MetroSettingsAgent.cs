@@ -194,8 +194,8 @@ namespace Common.Services
                 {
                     // FindAllByResource throws when the resource has no credentials, so a first
                     // run falls through the catch with key and iv still null.
-                    var test = vault.FindAllByResource(this.PasswordVaultName);
-                    if (test != null)
+                    var resourceCredentials = vault.FindAllByResource(this.PasswordVaultName);
+                    if (resourceCredentials != null)
                     {
                         key = vault.Retrieve(this.PasswordVaultName, KEY_PASSWORD);
                         iv = vault.Retrieve(this.PasswordVaultName, IV_PASSWORD);
@@ -234,12 +234,12 @@ namespace Common.Services
             IBuffer keyBufferVal = CryptographicBuffer.DecodeFromBase64String(this.ms_encryptionKey);
             IBuffer ivBufferVal = CryptographicBuffer.DecodeFromBase64String(this.ms_initializationVector);
 
-            CryptographicKey key2 = objAlgProv.CreateSymmetricKey(keyBufferVal);
+            CryptographicKey symmetricKey = objAlgProv.CreateSymmetricKey(keyBufferVal);
 
             // PKCS7 padding rounds up to whole blocks, so a 5-byte string encrypts to 16 bytes, or
             // 24 base64 characters.
             IBuffer tmpBuffer = CryptographicBuffer.ConvertStringToBinary(data, BinaryStringEncoding.Utf8);
-            IBuffer crypted = CryptographicEngine.Encrypt(key2, tmpBuffer, ivBufferVal);
+            IBuffer crypted = CryptographicEngine.Encrypt(symmetricKey, tmpBuffer, ivBufferVal);
             string valSave = CryptographicBuffer.EncodeToBase64String(crypted);
 
             this.Set(settingKey, valSave);
@@ -286,8 +286,8 @@ namespace Common.Services
                 PasswordCredential iv = null;
                 try
                 {
-                    var test = vault.FindAllByResource(this.PasswordVaultName);
-                    if (test != null)
+                    var resourceCredentials = vault.FindAllByResource(this.PasswordVaultName);
+                    if (resourceCredentials != null)
                     {
                         key = vault.Retrieve(this.PasswordVaultName, KEY_PASSWORD);
                         iv = vault.Retrieve(this.PasswordVaultName, IV_PASSWORD);
@@ -317,14 +317,14 @@ namespace Common.Services
 
             IBuffer keyBufferVal = CryptographicBuffer.DecodeFromBase64String(this.ms_encryptionKey);
             IBuffer ivBufferVal = CryptographicBuffer.DecodeFromBase64String(this.ms_initializationVector);
-            IBuffer vallBufferVal = CryptographicBuffer.DecodeFromBase64String(encStr);
+            IBuffer encryptedBuffer = CryptographicBuffer.DecodeFromBase64String(encStr);
 
 
-            CryptographicKey key2 = objAlgProv.CreateSymmetricKey(keyBufferVal);
+            CryptographicKey symmetricKey = objAlgProv.CreateSymmetricKey(keyBufferVal);
 
             // Decrypt throws if the stored value was encrypted with a different key or IV, for
             // example after the key was regenerated.
-            IBuffer decrypted = CryptographicEngine.Decrypt(key2, vallBufferVal, ivBufferVal);
+            IBuffer decrypted = CryptographicEngine.Decrypt(symmetricKey, encryptedBuffer, ivBufferVal);
             returnVal = CryptographicBuffer.ConvertBinaryToString(BinaryStringEncoding.Utf8, decrypted);
 
 

@@ -53,11 +53,11 @@ namespace Common.Services.ActiveDirectory
 
                 using (IRandomAccessStream stream = await file.OpenAsync(FileAccessMode.Read))
                 {
-                    using (Stream stream2 = stream.AsStreamForRead())
+                    using (Stream readStream = stream.AsStreamForRead())
                     {
                         // DTDs are prohibited, so a file with a DOCTYPE throws, is swallowed and
                         // yields null.
-                        using (XmlReader reader = XmlReader.Create(stream2, new XmlReaderSettings() { DtdProcessing = DtdProcessing.Prohibit }))
+                        using (XmlReader reader = XmlReader.Create(readStream, new XmlReaderSettings() { DtdProcessing = DtdProcessing.Prohibit }))
                         {
                             activeDirectorySettings = serializer.Deserialize(reader) as EvritraSettings;
                         }
@@ -210,7 +210,7 @@ namespace Common.Services.ActiveDirectory
                                             locationAwareSetting = new LocationAwareSettingValue()
                                             {
                                                 Location = location,
-                                                Value = (intSetting.Value == 0 ? false : true)
+                                                Value = intSetting.Value != 0
                                             };
 
                                             // This break leaves the inner loop, and the outer

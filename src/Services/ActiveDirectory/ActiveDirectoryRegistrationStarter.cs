@@ -62,11 +62,7 @@ namespace Common.Services.ActiveDirectory
         /// </summary>
         public bool IsADServiceInstalled()
         {
-            bool ADServiceFound = false;
-
-            ADServiceFound = true;
-
-            return ADServiceFound;
+            return true;
         }
 
         /// <summary>

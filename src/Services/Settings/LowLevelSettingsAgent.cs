@@ -137,7 +137,7 @@ namespace Common.Services.Settings
         /// <param name="containerPath">The full path to the container (use / seperators for sub containers)</param>
         public IEnumerable<string> GetSubContainers(string containerPath)
         {
-            List<string> settingValues = new List<string>();
+            List<string> subContainerNames = new List<string>();
             try
             {
                 Windows.Storage.ApplicationDataContainer container = this.GetContainerFromPath(containerPath, false);
@@ -148,7 +148,7 @@ namespace Common.Services.Settings
                     //Iterate on the sub containers and add their names to the list
                     foreach (var key in container.Containers)
                     {
-                        settingValues.Add(key.Key);
+                        subContainerNames.Add(key.Key);
                     }
                 }
             }
@@ -157,7 +157,7 @@ namespace Common.Services.Settings
             {
                 // Supress exceptions so that the method doesn't crash just because it coulnd't find what it's looking for (Common scenario is reading a settings that doesn't exsist on first app run) 
             }
-            return settingValues;
+            return subContainerNames;
         }
 
 
@@ -210,7 +210,7 @@ namespace Common.Services.Settings
                 // tell "already absent" from a failure.
                 if (currentContainer != null && currentContainer.Values.ContainsKey(keyName))
                 {
-                    result = currentContainer.Values.Remove(keyName); ;
+                    result = currentContainer.Values.Remove(keyName);
                 }
             }
             catch (Exception)
