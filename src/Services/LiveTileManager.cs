@@ -36,11 +36,11 @@ namespace Common.Services
 
         public void Update(IEnumerable<EvritraMessage> messageList)
         {
-            DoWork(messageList);
+            ShowMessagesOnTile(messageList);
 
         }
 
-        private void DoWork(IEnumerable<EvritraMessage> messageList)
+        private void ShowMessagesOnTile(IEnumerable<EvritraMessage> messageList)
         {
             if (messageList != null)
             {

@@ -19,7 +19,7 @@ namespace Common.Services
         private static bool _hasAlreadyGotLocaleInformation = false;
         private readonly SemaphoreSlim _getLock = new SemaphoreSlim(1, 1);
     
-        private readonly IMachineInformationAgent _deviceEnumerationMachineInforamtionAgent;
+        private readonly IMachineInformationAgent _deviceEnumerationMachineInformationAgent;
         private readonly IMachineInformationAgent _fileBasedMachineInformationAgent;
         private readonly IMachineInformationAgent _driverMachineInformationAgent;
 
@@ -37,9 +37,9 @@ namespace Common.Services
         /// <summary>
         /// Constructor
         /// </summary>
-        public SystemInformationManager(IMachineInformationAgent fileBasedMachineInformationAgent,  IMachineInformationAgent deviceEnumerationMachineInforamtionAgent,  IMachineInformationAgent driverMachineInformationAgent)
+        public SystemInformationManager(IMachineInformationAgent fileBasedMachineInformationAgent,  IMachineInformationAgent deviceEnumerationMachineInformationAgent,  IMachineInformationAgent driverMachineInformationAgent)
         {
-            _deviceEnumerationMachineInforamtionAgent = deviceEnumerationMachineInforamtionAgent;
+            _deviceEnumerationMachineInformationAgent = deviceEnumerationMachineInformationAgent;
             _fileBasedMachineInformationAgent = fileBasedMachineInformationAgent;
             _driverMachineInformationAgent = driverMachineInformationAgent;
         }
@@ -130,7 +130,7 @@ namespace Common.Services
                     _machineInformation = _machineInformation ?? new MachineInformation();
 
                     // get the country code and language, and add them to the response
-                    var countryAndLanguage = GetCountryAndLanguageAsync();
+                    var countryAndLanguage = GetCountryAndLanguage();
 
                     // don't process this if there was an exception
                     if (countryAndLanguage != null)
@@ -219,9 +219,9 @@ namespace Common.Services
             try
             {
                 // only ask the device enumerator if we have an agent for it
-                if (_deviceEnumerationMachineInforamtionAgent != null)
+                if (_deviceEnumerationMachineInformationAgent != null)
                 {
-                    deviceEnumerationData = await _deviceEnumerationMachineInforamtionAgent.GetMachineInformationAsync();
+                    deviceEnumerationData = await _deviceEnumerationMachineInformationAgent.GetMachineInformationAsync();
                 }
             }
             catch (System.Exception exception)
@@ -248,43 +248,41 @@ namespace Common.Services
         /// <returns></returns>
         private MachineInformation GetDefaultValues()
         {
-            var defaultvalues = new MachineInformation
+            return new MachineInformation
             {
                 Brand = MachineInformation.DefaultValues.Brand,
                 Webservice = MachineInformation.DefaultValues.WebService,
             };
-
-            return defaultvalues;
         }
 
         /// <summary>
         /// helper function to get the country and locale from the machine info model
         /// </summary>
-        private MachineInformation GetCountryAndLanguageAsync()
+        private MachineInformation GetCountryAndLanguage()
         {
-            MachineInformation copyOfCurrentMachineInformation = null;
+            MachineInformation countryAndLanguage = null;
 
             try
             {
-                var laguage = string.Empty;
+                var language = string.Empty;
                 var countryId = string.Empty;
 
                 var geographicRegion = new GeographicRegion();
                 // The region code and language are lower-cased so they match the case-insensitive
                 // comparison in the caller.
-                countryId = geographicRegion?.CodeTwoLetter;
+                countryId = geographicRegion.CodeTwoLetter;
 
                 // the language will be returned as <LanguageID>-<CountryID> we only want the language id portion of the string
                 var tokenizedLanguage = CultureInfo.CurrentUICulture.Name.Split('-');
                 if ((tokenizedLanguage != null) && (tokenizedLanguage.Length >= 1))
                 {
-                    laguage = tokenizedLanguage[0];
+                    language = tokenizedLanguage[0];
                 }
 
-                copyOfCurrentMachineInformation = new MachineInformation
+                countryAndLanguage = new MachineInformation
                 {
                     CountryCode = countryId.ToLower(),
-                    Locale = laguage.ToLower()
+                    Locale = language.ToLower()
                 };
             }
             catch (System.Exception exception)
@@ -294,7 +292,7 @@ namespace Common.Services
 
             // Null means the lookup failed, and the caller then leaves CountryCode and Locale
             // untouched.
-            return copyOfCurrentMachineInformation;
+            return countryAndLanguage;
         }
 
         /// <summary>
@@ -377,10 +375,8 @@ namespace Common.Services
                     combinedMachineInformation.DateCreated = originalData.DateCreated;
                     if (originalData.DateCreated != null)
                     {
-                        var originalDateStamp = originalData.DateCreated.DateStamp;
                         if (newData.DateCreated != null)
                         {
-                            var newDateStamp = newData.DateCreated.DateStamp;
                             // The later DateCreated stamp is kept, so merging never moves the
                             // creation date backwards.
                             if (originalData.DateCreated.DateStamp < newData.DateCreated.DateStamp)

@@ -25,17 +25,17 @@ namespace Common.Services.SystemInformation
                 };
 
             // Requests only the three listed properties for every device container on the system.
-            var firmwareList = await PnpObject.FindAllAsync(PnpObjectType.DeviceContainer, pkeys);
+            var containers = await PnpObject.FindAllAsync(PnpObjectType.DeviceContainer, pkeys);
 
-            foreach (var firmware in firmwareList)
+            foreach (var container in containers)
             {
                 // Only this container id is used for the maker and model values; all other
                 // containers are skipped.
-                if (firmware.Id == "{00000000-0000-0000-FFFF-FFFFFFFFFFFF}")
+                if (container.Id == "{00000000-0000-0000-FFFF-FFFFFFFFFFFF}")
                 {
                     // The same three lookups repeat for each property entry and give the same
                     // result every time, so the values end up as they would after a single pass.
-                    foreach (var kvp in firmware.Properties)
+                    foreach (var kvp in container.Properties)
                     {
                         object manufacturer = null,
                             modelnumber = null,
@@ -44,9 +44,9 @@ namespace Common.Services.SystemInformation
                         string manufacturerkey = "System.Devices.Manufacturer";
                         string modelnamekey = "System.Devices.ModelName";
                         string modelnumberkey = "System.Devices.ModelNumber";
-                        firmware.Properties.TryGetValue(manufacturerkey, out manufacturer);
-                        firmware.Properties.TryGetValue(modelnamekey, out modelname);
-                        firmware.Properties.TryGetValue(modelnumberkey, out modelnumber);
+                        container.Properties.TryGetValue(manufacturerkey, out manufacturer);
+                        container.Properties.TryGetValue(modelnamekey, out modelname);
+                        container.Properties.TryGetValue(modelnumberkey, out modelnumber);
 
                         if (manufacturer != null)
                         {
@@ -66,13 +66,12 @@ namespace Common.Services.SystemInformation
             }
 
             // Any field stays null when the matching container or property is not found.
-            MachineInformation deviceInfo = new MachineInformation()
+            return new MachineInformation()
             {
                 Family = family,
                 MTM = mtm,
                 Manufacturer = realManufacturer
             };
-            return deviceInfo;
         }
 
         public Task<bool> SaveMachineInformationAsync(MachineInformation machineInformation)

@@ -114,8 +114,7 @@ namespace Common.Services.SystemInformation
         {
             // Called again on every load and dependency check; the driver is initialised each
             // time.
-            var result = _productInfoAdaptor.InitUMDFDevice();
-            return result;
+            return _productInfoAdaptor.InitUMDFDevice();
         }
         #endregion
     }

@@ -94,7 +94,7 @@ namespace Common.Services.SystemInformation
                 }
                 catch (Exception e)
                 {
-                    Common.Utilities.Logging.Logger.Log(LogSeverity.Exception, "Unable to load machine information from file", e);
+                    Logger.Log(LogSeverity.Exception, "Unable to load machine information from file", e);
                 }
             }
 
