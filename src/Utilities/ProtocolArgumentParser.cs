@@ -44,8 +44,8 @@ namespace Common.Utilities
                 if (!string.IsNullOrWhiteSpace(queryString) && queryString.Contains("?"))
                 {
                     // Step 1, cut off the protocol protion 
-                    var split = queryString.Split('?')[1];
-                    var parameters = split.Split('&');
+                    var query = queryString.Split('?')[1];
+                    var parameters = query.Split('&');
 
                     // A pair without '=' is skipped and a repeated key keeps its last value, so the
                     // other arguments are kept. Only the text after the first '?' is parsed, and

@@ -44,11 +44,11 @@ namespace Common.Utilities.Converters
             // AARRGGBB layout, so Convert followed by ConvertBack returns the original uint.
             if (value != null && value is Color)
             {
-                Color iVal = (Color) value;
-                byte a = iVal.A;
-                byte r = iVal.R;
-                byte g = iVal.G;
-                byte b = iVal.B;
+                Color color = (Color) value;
+                byte a = color.A;
+                byte r = color.R;
+                byte g = color.G;
+                byte b = color.B;
 
                 returnVal = ((uint)a << 3*8) + ((uint)r << 2*8) + ((uint)g << 1*8) + (uint) b;
             }

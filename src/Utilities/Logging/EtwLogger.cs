@@ -105,13 +105,13 @@ namespace Common.Utilities.Logging
                 strDebugInfo += "GUID is null\r\n";
                 // The delegate is held in a static field so the garbage collector cannot free it
                 // while native code still holds the callback pointer.
-                if (ee == null)
+                if (_enableCallback == null)
                 {
-                    ee = new EtwNativeMethods.EventEnableCallback(OnProviderEnable);
+                    _enableCallback = new EtwNativeMethods.EventEnableCallback(OnProviderEnable);
                 }
                 // A nonzero return is a Win32 error code; _evtRegHandle then stays null and later
                 // LogEvent calls fail in the catch block.
-                if (EtwNativeMethods.EventRegister(ref guid, ee, IntPtr.Zero, out tmpHandle) != 0)
+                if (EtwNativeMethods.EventRegister(ref guid, _enableCallback, IntPtr.Zero, out tmpHandle) != 0)
                 {
                     return false;
                 }
@@ -322,8 +322,7 @@ namespace Common.Utilities.Logging
         /// </summary>
         private string GetTimeStamp()
         {
-            DateTime time = System.DateTime.Now;
-            return time.ToString("MMM dd HH:mm:ss");
+            return DateTime.Now.ToString("MMM dd HH:mm:ss");
         }
 
         enum EtwLogType
@@ -348,11 +347,11 @@ namespace Common.Utilities.Logging
         /// Enable and disable notifications are ignored; events are written regardless of whether a
         /// session is listening.
         /// </summary>
-        static void OnProviderEnable(ref Guid param0, uint param1, byte param2, ulong param3, ulong param4, ref EventFilterDescriptor param5, IntPtr param6)
+        static void OnProviderEnable(ref Guid sourceId, uint isEnabled, byte level, ulong matchAnyKeyword, ulong matchAllKeyword, ref EventFilterDescriptor filterData, IntPtr callbackContext)
         {
             return;
         }
 
-        private static EtwNativeMethods.EventEnableCallback ee = null;
+        private static EtwNativeMethods.EventEnableCallback _enableCallback = null;
     }
 }

@@ -11,7 +11,7 @@ namespace Common.Utilities.Logging
         /// Signature must match the native enable callback; the parameters are passed by the ETW
         /// runtime when a session changes provider state.
         /// </summary>
-        internal delegate void EventEnableCallback([In]ref Guid sourceId, [In]UInt32 isEnabled, [In]byte level, [In]ulong matchAnyKeyword, [In]ulong matchAllkeyword, [In]ref EventFilterDescriptor fileterData, [In][Out]IntPtr callbackContext);
+        internal delegate void EventEnableCallback([In]ref Guid sourceId, [In]UInt32 isEnabled, [In]byte level, [In]ulong matchAnyKeyword, [In]ulong matchAllKeyword, [In]ref EventFilterDescriptor filterData, [In][Out]IntPtr callbackContext);
 
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, EntryPoint = "EventRegister")]
         internal static extern int EventRegister( [In] ref Guid providerId, [In] EventEnableCallback enableCallback, [In] IntPtr callbackContext, out ulong regHandle);

@@ -158,16 +158,16 @@ namespace Common.Utilities.Logging
         /// <summary>
         /// Get log content with stack dump
         /// </summary>
-        private string GetMessage(LogSeverity severity, string customMessage, Exception exeption)
+        private string GetMessage(LogSeverity severity, string customMessage, Exception exception)
         {
-            string stackTrace = string.Empty;
-            if (exeption != null)
+            string message = string.Empty;
+            if (exception != null)
                 {
-                stackTrace = string.Format(LogMessageException, GetTimeStamp(), severity.ToString(), customMessage,
-                                                       exeption.Message, exeption.StackTrace);
+                message = string.Format(LogMessageException, GetTimeStamp(), severity.ToString(), customMessage,
+                                                       exception.Message, exception.StackTrace);
             }
             
-            return stackTrace;
+            return message;
         }
 
         /// <summary>
@@ -175,9 +175,7 @@ namespace Common.Utilities.Logging
         /// </summary>
         private string GetMessage(LogSeverity severity, string customMessage)
         {   
-            string stackTrace = string.Empty;
-            
-            return GetMessage(severity,customMessage,stackTrace);
+            return GetMessage(severity,customMessage,string.Empty);
         }
 
         /// <summary>
@@ -185,11 +183,7 @@ namespace Common.Utilities.Logging
         /// </summary>
         private string GetMessage(LogSeverity severity, string customMessage,string stackTrace)
         {
-            string result = string.Empty;
-            string strExcepiton = string.Empty;
-            result = string.Format(LogMessageBrief, GetTimeStamp(), severity.ToString(), customMessage, stackTrace);
-                        
-            return result;
+            return string.Format(LogMessageBrief, GetTimeStamp(), severity.ToString(), customMessage, stackTrace);
 
         }
         private string GetTimeStamp()
@@ -210,9 +204,9 @@ namespace Common.Utilities.Logging
             {
                 StorageFolder folder = ApplicationData.Current.LocalFolder;
 
-                StorageFolder sFolder = await folder.CreateFolderAsync("Logs", CreationCollisionOption.OpenIfExists);
+                StorageFolder logsFolder = await folder.CreateFolderAsync("Logs", CreationCollisionOption.OpenIfExists);
 
-                StorageFile file = await sFolder.CreateFileAsync(_LogFileName,
+                StorageFile file = await logsFolder.CreateFileAsync(_LogFileName,
                     CreationCollisionOption.OpenIfExists);
 
                 fileStream = await file.OpenAsync(FileAccessMode.ReadWrite);
@@ -231,7 +225,7 @@ namespace Common.Utilities.Logging
                     // item.
                     _resetEvent.WaitOne(); // mean blocking thread until recieve signal 
 
-                    List<string> li = new List<string>();
+                    List<string> messages = new List<string>();
 
                     // Messages are copied out under the lock so that file I/O never holds it.
                     // Producers are then blocked only for the length of the copy.
@@ -239,11 +233,11 @@ namespace Common.Utilities.Logging
                     {
                         while (this._queue.Count >= 1)
                         {
-                            li.Add(this._queue.Dequeue());
+                            messages.Add(this._queue.Dequeue());
                         }
                     }
 
-                    foreach (var message in li)
+                    foreach (var message in messages)
                     {
                         writer.WriteString(message);
                         // StoreAsync commits each message on its own. A crash loses at most the
@@ -253,7 +247,7 @@ namespace Common.Utilities.Logging
 
                     }
 
-                    li.Clear();
+                    messages.Clear();
                 }
             }
             catch (Exception ex)

@@ -79,14 +79,14 @@ namespace Common.Utilities.Logging
             // or a node that is not an element.
             try
             {
-                string type = string.Empty;
+                string xPath = string.Empty;
                 XmlElement XEl = null;
                 _File = await ApplicationData.Current.LocalFolder.GetFileAsync(ConfigFileName);
                 _xDoc = await XmlDocument.LoadFromFileAsync(_File);
-                type = "Log";
+                xPath = "Log";
                 // Looks for the root-level "Log" node. If it is absent, the method still returns
                 // true as long as the file loaded.
-                XEl = (XmlElement)_xDoc.SelectSingleNode(type);
+                XEl = (XmlElement)_xDoc.SelectSingleNode(xPath);
                 if (XEl != null)
                 {
                     // The Type attribute is trimmed and lower-cased before comparing, so " ETW "

@@ -26,17 +26,13 @@ namespace Common.Utilities.Wrappers.Metro
        
         private static bool IsTaskAlreadyRegistered(string taskName)
         {
-            bool _isTaskRegistered = false;
-
             // Matching is by name only, so an existing task with this name is kept even if its
             // entry point or trigger differ.
-            _isTaskRegistered = BackgroundTaskRegistration.AllTasks.Any(task =>
+            return BackgroundTaskRegistration.AllTasks.Any(task =>
 
                      (task.Value != null &&
                          task.Value.Name == taskName)
             );
-
-            return _isTaskRegistered;
         }
 
         /// <summary>

@@ -99,13 +99,13 @@ namespace Common.Utilities.Wrappers.Storage
                     {
                         // An unreadable file is still added, mapped to an empty string, because
                         // the helper returns empty instead of throwing.
-                        string output2 = await GetFileContentsAsync(file, FileAccessMode.Read);
+                        string contents = await GetFileContentsAsync(file, FileAccessMode.Read);
 
                         try
                         {
                             // Add throws on a duplicate name. The catch keeps the first entry and
                             // carries on with the remaining files.
-                            output.Add(file.Name, output2);
+                            output.Add(file.Name, contents);
                         }
 
                         catch (Exception)
@@ -137,9 +137,7 @@ namespace Common.Utilities.Wrappers.Storage
                     StorageFile file = await Context.CreateFileAsync(fileName, collisionOption);
                     // Writing starts at position 0 and the stream is emptied first, so an existing
                     // file that is opened keeps no tail of its old text.
-                    IRandomAccessStream readStream = await file.OpenAsync(fileAccessMode);
-
-                    using (IRandomAccessStream randomAccessStream = readStream)
+                    using (IRandomAccessStream randomAccessStream = await file.OpenAsync(fileAccessMode))
                     {
                         randomAccessStream.Size = 0;
                         using (DataWriter dataWriter = new DataWriter(randomAccessStream))
@@ -181,11 +179,9 @@ namespace Common.Utilities.Wrappers.Storage
                 try
                 {
                     StorageFile file = await Context.CreateFileAsync(fileName, collisionOption);
-                    IRandomAccessStream readStream = await file.OpenAsync(fileAccessMode);
-
                     // The access mode must allow writing, or opening the output stream fails and
                     // the method returns false.
-                    using (IRandomAccessStream randomAccessStream = readStream)
+                    using (IRandomAccessStream randomAccessStream = await file.OpenAsync(fileAccessMode))
                     {
                         // Set the output stream to be the end of the file
                         using (IOutputStream outputStream = randomAccessStream.GetOutputStreamAt(randomAccessStream.Size))
@@ -281,21 +277,18 @@ namespace Common.Utilities.Wrappers.Storage
 
             try
             {
-                IRandomAccessStream readStream = await file.OpenAsync(fileAccessMode);
-
-                using (IRandomAccessStream reader = readStream)
+                using (IRandomAccessStream stream = await file.OpenAsync(fileAccessMode))
                 {
-                    using (var inputStream = new DataReader(reader))
+                    using (var dataReader = new DataReader(stream))
                     {
                         // The whole file is loaded in one call, sized from the stream length.
                         // ReadString then reads only the bytes actually loaded, so a short load
                         // gives a shorter string instead of an error.
-                        uint count = await inputStream.LoadAsync((uint)reader.Size);
+                        uint count = await dataReader.LoadAsync((uint)stream.Size);
 
-                        uint stringBytes = count;
                         // DataReader decodes as UTF-8 unless its encoding is changed, so files in
                         // other encodings may read incorrectly.
-                        output = inputStream.ReadString(stringBytes);
+                        output = dataReader.ReadString(count);
                     }
                 }
             }
@@ -315,27 +308,27 @@ namespace Common.Utilities.Wrappers.Storage
         #region IStorageItem
 
         /// <summary>
-        /// These item properties cast Context directly, so reading them before a folder is set
+        /// These item properties read Context directly, so reading them before a folder is set
         /// throws.
         /// </summary>
         public FileAttributes Attributes
         {
-            get { return ((IStorageItem)Context).Attributes; }
+            get { return Context.Attributes; }
         }
 
         public DateTimeOffset DateCreated
         {
-            get { return ((IStorageItem)Context).DateCreated; }
+            get { return Context.DateCreated; }
         }
 
         public string Name
         {
-            get { return ((IStorageItem)Context).Name; }
+            get { return Context.Name; }
         }
 
         public string Path
         {
-            get { return ((IStorageItem)Context).Path; }
+            get { return Context.Path; }
         }
 
         #endregion
