@@ -1,4 +1,3 @@
-using Common.ViewModel;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Automation;
 using Windows.UI.Xaml.Controls;
@@ -18,7 +17,6 @@ namespace Common.Controls
             // binding is attached.
             base.PrepareContainerForItemOverride(element, item);
 
-            var modelItem = item as IAccessibilityReadableItem;
             var elementAsFE = element as FrameworkElement;
 
             if (elementAsFE != null)

@@ -1,4 +1,3 @@
-using Common.ViewModel;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Automation;
 using Windows.UI.Xaml.Controls;
@@ -17,7 +16,6 @@ namespace Common.Controls
             // The base preparation runs first, and the binding is then added on top of it.
             base.PrepareContainerForItemOverride(element, item);
 
-            var modelItem = item as IAccessibilityReadableItem;
             var elementAsFE = element as FrameworkElement;
 
             if (elementAsFE != null)

@@ -118,8 +118,7 @@ namespace Common.View
             // Checking for null skips the call when nothing has subscribed to WebPageLoaded.
             if (this.WebPageLoaded != null)
             {
-                EventArgs eventArgs = new EventArgs();
-                this.WebPageLoaded(this, eventArgs);
+                this.WebPageLoaded(this, new EventArgs());
             }
         }
     }

@@ -163,20 +163,20 @@ namespace Common.View
             //
             GridLength bookendWidth = new GridLength(10);
 
-            Grid contentGrid = new Grid();
-            MainScrollViewer.Content = contentGrid;
+            Grid scrollContentGrid = new Grid();
+            MainScrollViewer.Content = scrollContentGrid;
 
             ColumnDefinition columnDefinition1 = new ColumnDefinition();
             columnDefinition1.Width = bookendWidth;
-            contentGrid.ColumnDefinitions.Add(columnDefinition1);
+            scrollContentGrid.ColumnDefinitions.Add(columnDefinition1);
 
             ColumnDefinition columnDefinition2 = new ColumnDefinition();
             columnDefinition2.Width = new GridLength(1, GridUnitType.Star);
-            contentGrid.ColumnDefinitions.Add(columnDefinition2);
+            scrollContentGrid.ColumnDefinitions.Add(columnDefinition2);
 
             ColumnDefinition columnDefinition3 = new ColumnDefinition();
             columnDefinition3.Width = bookendWidth;
-            contentGrid.ColumnDefinitions.Add(columnDefinition3);
+            scrollContentGrid.ColumnDefinitions.Add(columnDefinition3);
 
             // The bookends are 500 wide but sit in 10-wide columns. A -490 margin pushes 490 of
             // the width outward (500 - 10 = 490), so the colour runs past the content edge when
@@ -188,14 +188,14 @@ namespace Common.View
             LeftBookend.SetValue(Grid.ColumnProperty, 0);
             LeftBookend.Name = "LeftBookend";
 
-            contentGrid.Children.Add(LeftBookend);
+            scrollContentGrid.Children.Add(LeftBookend);
 
             ContentGrid = new Grid();
             ContentGrid.Margin = new Thickness(110, 100, 110, 50);
             ContentGrid.SetValue(Grid.ColumnProperty, 1);
             ContentGrid.Name = "ContentGrid";
 
-            contentGrid.Children.Add(ContentGrid);
+            scrollContentGrid.Children.Add(ContentGrid);
 
             RightBookend = new Rectangle();
             RightBookend.Width = 500;
@@ -204,7 +204,7 @@ namespace Common.View
             RightBookend.SetValue(Grid.ColumnProperty, 2);
             RightBookend.Name = "RightBookend";
 
-            contentGrid.Children.Add(RightBookend);
+            scrollContentGrid.Children.Add(RightBookend);
 
             //
             // Back button and title
@@ -546,24 +546,24 @@ namespace Common.View
                     // to bring into view.
                     if (0 != control.ActualWidth && 0 != control.ActualHeight)
                     {
-                        Rect transform = control.TransformToVisual(scrollViewer).TransformBounds(new Rect(0, 0, control.ActualWidth, control.ActualHeight));
+                        Rect bounds = control.TransformToVisual(scrollViewer).TransformBounds(new Rect(0, 0, control.ActualWidth, control.ActualHeight));
 
-                        if (transform.Left < 0)
+                        if (bounds.Left < 0)
                         {
-                            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset + transform.Left);
+                            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset + bounds.Left);
                         }
-                        else if (transform.Right > scrollViewer.ActualWidth)
+                        else if (bounds.Right > scrollViewer.ActualWidth)
                         {
-                            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset + (transform.Right - scrollViewer.ActualWidth));
+                            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset + (bounds.Right - scrollViewer.ActualWidth));
                         }
 
-                        if (transform.Top < 0)
+                        if (bounds.Top < 0)
                         {
-                            scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + transform.Top);
+                            scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + bounds.Top);
                         }
-                        else if (transform.Bottom > scrollViewer.ActualHeight)
+                        else if (bounds.Bottom > scrollViewer.ActualHeight)
                         {
-                            scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + (transform.Bottom - scrollViewer.ActualHeight));
+                            scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + (bounds.Bottom - scrollViewer.ActualHeight));
                         }
                     }
                 }
@@ -582,15 +582,15 @@ namespace Common.View
         /// </summary>
         private static void PageContentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
-            CommonPageBase topHubPage = dependencyObject as CommonPageBase;
+            CommonPageBase pageBase = dependencyObject as CommonPageBase;
 
-            if (topHubPage != null)
+            if (pageBase != null)
             {
-                Grid grid = topHubPage.SnappedNonScrollingGrid.Visibility == Visibility.Visible ? topHubPage.SnappedNonScrollingGrid : topHubPage.ContentGrid;
+                Grid grid = pageBase.SnappedNonScrollingGrid.Visibility == Visibility.Visible ? pageBase.SnappedNonScrollingGrid : pageBase.ContentGrid;
                 grid.Children.Remove(args.OldValue as FrameworkElement);
-                if (topHubPage.PageContent != null)
+                if (pageBase.PageContent != null)
                 {
-                    grid.Children.Add(topHubPage.PageContent);
+                    grid.Children.Add(pageBase.PageContent);
                 }
             }
         }
@@ -602,14 +602,14 @@ namespace Common.View
         /// </summary>
         private static void FlyoutContentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
-            CommonPageBase topHubPage = dependencyObject as CommonPageBase;
+            CommonPageBase pageBase = dependencyObject as CommonPageBase;
 
-            if (topHubPage != null)
+            if (pageBase != null)
             {
-                topHubPage.FlyoutGrid.Children.Remove(args.OldValue as FrameworkElement);
-                if (topHubPage.FlyoutContent != null)
+                pageBase.FlyoutGrid.Children.Remove(args.OldValue as FrameworkElement);
+                if (pageBase.FlyoutContent != null)
                 {
-                    topHubPage.FlyoutGrid.Children.Add(topHubPage.FlyoutContent);
+                    pageBase.FlyoutGrid.Children.Add(pageBase.FlyoutContent);
                 }
             }
         }

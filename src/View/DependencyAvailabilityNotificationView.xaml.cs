@@ -97,8 +97,7 @@ namespace Common.View
                 {
                     if (_elementToControl != null)
                     {
-                        Visibility visibility = value ? Visibility.Visible : Visibility.Collapsed;
-                        _elementToControl.Visibility = visibility;
+                        _elementToControl.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
                     }
                 }
             }
