@@ -137,7 +137,7 @@ private void InitiateDependencyDownload()
 {
     // The launch result is discarded. A failed or declined launch still leads to the restart text
     // being shown.
-    var jnore = Launcher.LaunchUriAsync(DependencyAddress);
+    _ = Launcher.LaunchUriAsync(DependencyAddress);
 }
 Uri defaultDependencyAddress = new Uri("http://www.vendor-support.example/support/windows8/");
 #endregion //Private Methods
@@ -161,10 +161,10 @@ public DependencyAvailabilityNotificationViewModel(ISystemInformationManager sys
         NotificationText = _resourceLoader.GetString("Common_DepdenencyDownload");
 
         // Neither task is awaited, so the constructor returns before the brand or serial number is
-        // known. Exceptions from InitateCheckForDriverAsync are not caught here, and nothing
+        // known. Exceptions from InitiateCheckForDriverAsync are not caught here, and nothing
         // observes them.
         GetMachineBrandAsync();
-        InitateCheckForDriverAsync();
+        InitiateCheckForDriverAsync();
     }
     else
     {
@@ -212,7 +212,7 @@ public DependencyAvailabilityNotificationViewModel(ISystemInformationManager sys
 /// and determine if the machine is online.
 /// </summary>
 /// <returns>async task</returns>
- private async Task InitateCheckForDriverAsync()
+ private async Task InitiateCheckForDriverAsync()
  {
      bool isOnline = false;
      MachineInformation mchnInfo = null;

@@ -53,24 +53,24 @@ namespace Common.ViewModel
         /// <param name="navigationManager">Navigation manager instance to navigate within the application </param>
         /// <param name="settingsManager">Setting manager instance</param>
         /// <param name="tileManager">TileManager to show ui primitive controls</param>
-        /// <param name="systemInformatioNManager">ISystemInformationManager instance</param>
+        /// <param name="systemInformationManager">ISystemInformationManager instance</param>
         /// <param name="productInformationPopupViewModel">The view model for the product information popup</param>
         public HubViewModel(ISectionFactory sectionFactory,
             INavigationManager navigationManager,
             ISettingsAgent settingsManager,
             ISecondaryTileManager tileManager,
-            ISystemInformationManager systemInformatioNManager,
+            ISystemInformationManager systemInformationManager,
             ProductInformationPopupViewModel productInformationPopupViewModel)
         {
             // All six dependencies are required; if any is null the constructor logs and throws
             // before storing anything or subscribing to messages.
-            if (sectionFactory != null && navigationManager != null && settingsManager != null && tileManager != null && systemInformatioNManager != null && productInformationPopupViewModel != null)
+            if (sectionFactory != null && navigationManager != null && settingsManager != null && tileManager != null && systemInformationManager != null && productInformationPopupViewModel != null)
             {
                 _sectionFactory = sectionFactory;
                 _navigationManager = navigationManager;
                 _settingsManager = settingsManager;
                 _tileManager = tileManager;
-                _machineInformationManager = systemInformatioNManager;
+                _machineInformationManager = systemInformationManager;
                 _productInformationPopupViewModel = productInformationPopupViewModel;
                 SubscribeToEventCommunication();
             }
@@ -547,7 +547,7 @@ namespace Common.ViewModel
 
         private async Task<bool> ShowAllsections()
         {
-            bool areSectionsHidden = false;
+            bool anySectionRestored = false;
             
             foreach (ISection model in await _sectionFactory.GetApplicableSectionsAsync())
             {
@@ -555,11 +555,9 @@ namespace Common.ViewModel
                 // hidden is never added back here.
                 if ( model.CanUserHide)
                 {
-                    IEnumerable<SectionViewModel> sectionViewModel = null;
-
-                    sectionViewModel = ObservableCovers.Where(x => x.Model == model);
+                    var matchingCovers = ObservableCovers.Where(x => x.Model == model);
                     
-                    if (sectionViewModel.Count() == 0)
+                    if (matchingCovers.Count() == 0)
                     {
                         var section = await CreateSectionAsync(model);
                         section.IsVisible = true;
@@ -573,18 +571,18 @@ namespace Common.ViewModel
                         // current positions, so later restored tiles are placed against the new
                         // numbering.
                         ObservableCovers.Insert(tilePosition, section);
-                        areSectionsHidden = true;
+                        anySectionRestored = true;
                     }
                 }
             }
 
-            if (areSectionsHidden)
+            if (anySectionRestored)
             {
                 ShowAllSectionsCommand.RaiseCanExecuteChanged();
                 RaisePropertyChanged(ViewModelBindingProperties.IsShowAllEnabled);
             }
 
-            return areSectionsHidden;
+            return anySectionRestored;
         }
 
         private void ClearSelection()
@@ -669,10 +667,8 @@ namespace Common.ViewModel
         /// <returns>An <see cref="IList{T}"/> containing all selected <see cref="SectionViewModel"/> instances</returns>
         private IList<SectionViewModel> GetSelectedItems()
         {
-            var selectedItems = ObservableCovers.Where(x => x.IsSelected == true)
+            return ObservableCovers.Where(x => x.IsSelected == true)
                 .ToList();
-
-            return selectedItems;
         }
 
         private void SaveItemOrder()
@@ -681,10 +677,9 @@ namespace Common.ViewModel
 
             foreach (var tile in ObservableCovers)
             {
-                var section = tile as SectionViewModel;
-                if (section != null)
+                if (tile != null)
                 {
-                    section.HubIndex = index;
+                    tile.HubIndex = index;
                     index++;
                 }
             }
@@ -703,10 +698,8 @@ namespace Common.ViewModel
         {
             // This is built synchronously and wrapped in a finished Task, so awaiting it never
             // yields.
-            SectionViewModel result = new SectionViewModel(sectionModel, _navigationManager, _settingsManager,
-                _tileManager);
-
-            return Task.FromResult(result);
+            return Task.FromResult(new SectionViewModel(sectionModel, _navigationManager, _settingsManager,
+                _tileManager));
         }
 
         public async Task InitializeProductInformationPopup()

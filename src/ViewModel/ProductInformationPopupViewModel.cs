@@ -43,18 +43,15 @@ namespace Common.ViewModel
             }
         }
 
-        /// <summary>
-        /// The backing field is named for a product name but stores the ProductNumber value.
-        /// </summary>
-        private string _productName;
+        private string _productNumber;
         public string ProductNumber
         {
-            get { return _productName; }
+            get { return _productNumber; }
             set
             {
-                if (value != _productName)
+                if (value != _productNumber)
                 {
-                    _productName = value;
+                    _productNumber = value;
                     RaisePropertyChanged(BindingPropertyNames.ProductNumber);
                 }
             }

@@ -217,8 +217,7 @@ namespace Common.ViewModel
         {
             get
             {
-                var isVisible = _settingsManager.Get(ShowSectionKey);
-                return isVisible.AsBool();
+                return _settingsManager.Get(ShowSectionKey).AsBool();
             }
 
             set { _settingsManager.Set(ShowSectionKey, value); }
@@ -228,26 +227,26 @@ namespace Common.ViewModel
         {
             get
             {
-                var value = _settingsManager.Get(SectionOrderKey);
-                var location = value.AsInteger();
+                var setting = _settingsManager.Get(SectionOrderKey);
+                var hubIndex = setting.AsInteger();
                 // Values from AdPolicy or AdPreference are pushed away from 4: below 4 shifts down
                 // 10 (2 becomes -8), above 4 shifts up 10 (6 becomes 16), and exactly 4 is
                 // unchanged.
-                if (value.Location == SettingLocation.AdPolicy || value.Location == SettingLocation.AdPreference)
+                if (setting.Location == SettingLocation.AdPolicy || setting.Location == SettingLocation.AdPreference)
                 {
-                    if (location < 4)
+                    if (hubIndex < 4)
                     {
-                        location = location - 10;
+                        hubIndex = hubIndex - 10;
                     }
                 }
-                if (value.Location == SettingLocation.AdPolicy || value.Location == SettingLocation.AdPreference)
+                if (setting.Location == SettingLocation.AdPolicy || setting.Location == SettingLocation.AdPreference)
                 {
-                    if (location > 4)
+                    if (hubIndex > 4)
                     {
-                        location = location + 10;
+                        hubIndex = hubIndex + 10;
                     }
                 }
-                return location;
+                return hubIndex;
             }
             set
             {
