@@ -19,7 +19,7 @@ namespace Common.Services
     /// </summary>
     public sealed class SingleFileMessageRepository : IMessageRepository
     {
-        internal const string MessageFileFormat = "Messages.xml";
+        internal const string MessageFileName = "Messages.xml";
         public const string ApplicableMessageFolderName = "ApplicableMessages";
 
         private bool _properLocationEnsured;
@@ -71,9 +71,7 @@ namespace Common.Services
         public async Task<EvritraMessage> GetMessageAsync(Guid id)
         {
             MessageCollection messages = await LoadMessagesFromFileAsync();
-            EvritraMessage message = messages.FirstOrDefault(m => m.Id.Equals(id));
-
-            return message;
+            return messages.FirstOrDefault(m => m.Id.Equals(id));
         }
 
         public async Task<bool> DeleteMessageAsync(Guid id)
@@ -93,8 +91,7 @@ namespace Common.Services
 
         public async Task<IEnumerable<EvritraMessage>> GetAllAsync()
         {
-            MessageCollection messages = await LoadMessagesFromFileAsync();
-            return messages;
+            return await LoadMessagesFromFileAsync();
         }
 
         public async Task<bool> UpdateMessageAsync(EvritraMessage messageReplacement)
@@ -132,11 +129,11 @@ namespace Common.Services
 				try
 				{
 					string filename = GetFilenameForMessages();
-					string replacedFile = await _storageFolder.GetFileContentsAsync(filename);
+					string fileContents = await _storageFolder.GetFileContentsAsync(filename);
 
-					if (!string.IsNullOrWhiteSpace(replacedFile))
+					if (!string.IsNullOrWhiteSpace(fileContents))
 					{
-						repository = SimpleSerializer.Deserialize<MessageCollection>(replacedFile);
+						repository = SimpleSerializer.Deserialize<MessageCollection>(fileContents);
 					}
 
 					if (repository != null)
@@ -189,7 +186,7 @@ namespace Common.Services
 
         private string GetFilenameForMessages()
         {
-            return MessageFileFormat;
+            return MessageFileName;
         }
 
         private async Task EnsureProperLocation()

@@ -208,11 +208,7 @@ namespace Common.Services.Messaging
 
         private string SerializeMessage(EvritraMessage message)
         {
-            string result = null;
-
-            result = SimpleSerializer.Serialize<EvritraMessage>(message);
-
-            return result;
+            return SimpleSerializer.Serialize<EvritraMessage>(message);
         }
 
         private MessageCollection LoadMessages()

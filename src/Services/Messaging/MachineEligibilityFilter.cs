@@ -260,14 +260,14 @@ namespace Common.Services.Messaging
             // The lang attribute is lowercased inside the XPath, and the prefix is lowercased
             // before formatting, so the match ignores case. For example, "EN-us" matches the
             // prefix "en".
-            var bindingNodeXpath_startWithWin81XmlLangFullCaps_winf1412 = "starts-with(translate(@lang, 'ABCDEFGHIJKLMNOPQRSTUVWXYZ', 'abcdefghijklmnopqrstuvwxyz'),  '{0}')";
-            var bindingNodeXpath_normalWin81XmlLangFullCaps_winphone812 = "//binding[{0}]";
-            var elementDocumentWrapper_normalWin81XmlAndWinPhone81XmlLang = "<{0}><visual>{1}</visual></{0}>";
+            var langPrefixPredicateFormat = "starts-with(translate(@lang, 'ABCDEFGHIJKLMNOPQRSTUVWXYZ', 'abcdefghijklmnopqrstuvwxyz'),  '{0}')";
+            var bindingXpathFormat = "//binding[{0}]";
+            var wrapperXmlFormat = "<{0}><visual>{1}</visual></{0}>";
 
 
             // Last-resort language used only when no preferred language matches and every binding
             // has a lang attribute.
-            var currentSystemLanguage_winphone812lang = "en";
+            var fallbackLanguage = "en";
 
             IReadOnlyList<string> systemLanguages = GlobalizationPreferences.Languages;
 
@@ -279,18 +279,18 @@ namespace Common.Services.Messaging
 
                     // Preferred languages are tried in the user's order; the first one with any
                     // matching binding wins.
-                    foreach (string systemLanguage_winfull1412lang in systemLanguages)
+                    foreach (string systemLanguage in systemLanguages)
                     {
                         try
                         {
                             // The language tag is cut to a prefix for the starts-with match. A
                             // two-part tag like "en-US" gives "en", and three or more parts like
                             // "zh-Hans-CN" give "zh-Hans".
-                            string languagePrefix = systemLanguage_winfull1412lang ?? string.Empty;
+                            string languagePrefix = systemLanguage ?? string.Empty;
 
-                            if (!string.IsNullOrWhiteSpace(systemLanguage_winfull1412lang) && systemLanguage_winfull1412lang.Contains("-"))
+                            if (!string.IsNullOrWhiteSpace(systemLanguage) && systemLanguage.Contains("-"))
                             {
-                                var splitedArray = systemLanguage_winfull1412lang.Split(new char[] { '-' });
+                                var splitedArray = systemLanguage.Split(new char[] { '-' });
                                 if (splitedArray != null && splitedArray.Length > 0 && splitedArray.Length <= 2)
                                 {
                                     languagePrefix = splitedArray[0];
@@ -301,12 +301,10 @@ namespace Common.Services.Messaging
                                 }
                             }
 
-                            var bindingWin81WinPhone81XmlLangFullCaps = string.Empty;
-
-                            bindingWin81WinPhone81XmlLangFullCaps = String.Format(bindingNodeXpath_startWithWin81XmlLangFullCaps_winf1412, languagePrefix.ToLowerInvariant());
+                            var langPredicate = String.Format(langPrefixPredicateFormat, languagePrefix.ToLowerInvariant());
 
 
-                            var finalXpath = String.Format(bindingNodeXpath_normalWin81XmlLangFullCaps_winphone812, bindingWin81WinPhone81XmlLangFullCaps);
+                            var finalXpath = String.Format(bindingXpathFormat, langPredicate);
 
                             var matchedBindingNode = elementDocument.SelectSingleNode(finalXpath);
 
@@ -332,17 +330,17 @@ namespace Common.Services.Messaging
                             return x.Attributes.GetNamedItem("lang") == null;
                         });
 
-                        matchedBindingElement = firstBindingNodeWithoutLangAttr ?? null;
+                        matchedBindingElement = firstBindingNodeWithoutLangAttr;
 
                         if (matchedBindingElement == null)
                         {
-                            var bindingWin81XmlLangFullCaps_default_fallback = String.Format(bindingNodeXpath_startWithWin81XmlLangFullCaps_winf1412, currentSystemLanguage_winphone812lang);
+                            var fallbackLangPredicate = String.Format(langPrefixPredicateFormat, fallbackLanguage);
 
-                            var finalXpath_default_camelCaps_fallback = String.Format(bindingNodeXpath_normalWin81XmlLangFullCaps_winphone812, bindingWin81XmlLangFullCaps_default_fallback);
+                            var fallbackXpath = String.Format(bindingXpathFormat, fallbackLangPredicate);
 
-                            var matchedDefaultBindingNode = elementDocument.SelectSingleNode(finalXpath_default_camelCaps_fallback);
+                            var matchedDefaultBindingNode = elementDocument.SelectSingleNode(fallbackXpath);
 
-                            matchedBindingElement = matchedDefaultBindingNode ?? null;
+                            matchedBindingElement = matchedDefaultBindingNode;
                         }
                     }
 
@@ -354,7 +352,7 @@ namespace Common.Services.Messaging
                         // The document is rebuilt around the single chosen binding, as
                         // <type><visual>binding</visual></type>. Any other attributes or children
                         // of the original root and visual elements are dropped.
-                        string wrappedVisualContentString = String.Format(elementDocumentWrapper_normalWin81XmlAndWinPhone81XmlLang, elementType, matchedBindingElement.GetXml());
+                        string wrappedVisualContentString = String.Format(wrapperXmlFormat, elementType, matchedBindingElement.GetXml());
 
                         if (wrappedVisualContentString != null)
                         {

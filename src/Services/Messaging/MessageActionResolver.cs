@@ -38,8 +38,8 @@ namespace Common.Services.Messaging
 
         public async Task<MessageActionType> ResolveActionAsync(MessageActionListType actions)
         {
-            MessageActionType actionToBeTakenByMachine_result = null;
-            MessageActionType actionToBeTakenByMachine_matchedCountryCode = null;
+            MessageActionType actionToBeTakenByMachine = null;
+            MessageActionType defaultCountryAction = null;
 
             // Second-choice country, used only when no action names the machine's own country and
             // none has an empty country.
@@ -57,7 +57,7 @@ namespace Common.Services.Messaging
                     Logger.Log(LogSeverity.Error, "_systemInformation is null");
                     // Without the system information service no action can be chosen, so null is
                     // returned.
-                    return actionToBeTakenByMachine_result;
+                    return actionToBeTakenByMachine;
                 }
 
                 if (machineInformation != null)
@@ -73,7 +73,7 @@ namespace Common.Services.Messaging
                         // non-null Country value.
                         if (actionItem.Country.Equals(currentCoutryCode.ToString(), StringComparison.OrdinalIgnoreCase))
                         {
-                            actionToBeTakenByMachine_result = actionItem;
+                            actionToBeTakenByMachine = actionItem;
                             break;
                         }
                         else
@@ -81,25 +81,24 @@ namespace Common.Services.Messaging
                             //Verify wether the globalness is empty or not
                             if (actionItem.Country.Equals(string.Empty))
                             {
-                                actionToBeTakenByMachine_result = actionItem;
+                                actionToBeTakenByMachine = actionItem;
                             }
                             else
                             {
                                 if (actionItem.Country.Equals(defaultCountryCode.ToString(), StringComparison.OrdinalIgnoreCase))
                                 {
-                                    actionToBeTakenByMachine_matchedCountryCode = actionItem;
-                                    continue;
+                                    defaultCountryAction = actionItem;
                                 }
                             }
                         }
                     }
 
                     //Did not hit any matched CountryCode, use the default .. verify USE or ''
-                    if (actionToBeTakenByMachine_result == null)
+                    if (actionToBeTakenByMachine == null)
                     {
                         // The US action applies only when no exact or empty-country action was
                         // found; otherwise the result is null.
-                        actionToBeTakenByMachine_result = actionToBeTakenByMachine_matchedCountryCode;
+                        actionToBeTakenByMachine = defaultCountryAction;
                     }
 
                 }
@@ -109,7 +108,7 @@ namespace Common.Services.Messaging
                 }
             }
 
-            return actionToBeTakenByMachine_result;
+            return actionToBeTakenByMachine;
         }
     }
 }

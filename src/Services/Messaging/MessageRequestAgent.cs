@@ -67,7 +67,6 @@ namespace Common.Services.Messaging
 
         private async Task<Uri> GetLocationForMessage(Guid idOfMessage)
         {
-            Uri messageLocationUri = null;
             if (string.IsNullOrEmpty(onDemandChannelBaseUrl))
             {
                 var onDemandChannel = await _subscriptionAgent.GetOnDemandChannelAsync();
@@ -83,9 +82,7 @@ namespace Common.Services.Messaging
             // Produces "<base>/<id>_msg.xml", where the id uses the default Guid formatting. If
             // the base is still empty, the Uri constructor throws, and the caller catches it.
             var filePath = string.Format(messageLocationFormat, onDemandChannelBaseUrl, idOfMessage);
-            messageLocationUri = new Uri(filePath);
-
-            return messageLocationUri;
+            return new Uri(filePath);
         }
 
     }

@@ -87,9 +87,8 @@ namespace Common.Services.Messaging
 
                 }
             }
-            catch (Exception exception)
+            catch (Exception)
             {
-                _ = exception.Message;
             }
             // An empty sequence, not null, when loading failed or no other channel is eligible.
             return _cachedNonOnDemandChannels ?? Enumerable.Empty<SubscriptionChannel>();
@@ -251,9 +250,7 @@ namespace Common.Services.Messaging
                 {
                     // The date is read before the contents so stale or missing entries never get
                     // deserialized.
-                    Object oDate = _lowLevelSettingsAgent.GetContainerValue(this.MessageSubscriptionSettingContainerName, this.MessageSubscriptionSettingCacheDateKeyName);
-                    
-                    var dateString = oDate as String;
+                    var dateString = _lowLevelSettingsAgent.GetContainerValue(this.MessageSubscriptionSettingContainerName, this.MessageSubscriptionSettingCacheDateKeyName) as String;
 
                     if(!String.IsNullOrWhiteSpace(dateString))
                     {
@@ -369,9 +366,8 @@ namespace Common.Services.Messaging
                 }
 
             }
-            catch (Exception exception)
+            catch (Exception)
             {
-                _ = exception.Message;
             }
 
             return subscription;
